@@ -1,0 +1,106 @@
+using Microsoft.JScript;
+using Microsoft.JScript.Vsa;
+
+public partial class SceneScript
+{
+	[JSFunction(JSFunctionAttributeEnum.HasThisObject | JSFunctionAttributeEnum.HasEngine)]
+	public static void HolObj1(object @this, VsaEngine engine, object startbpm, object duration) { 
+		// Runs one frame per pass until rendering stops or the timeline reaches startbpm +
+		// duration, so the scene covers exactly the beat window it was given.
+		while (((dynamic)Renderer).Running && ((dynamic)Timeline).GetTimeInBpms() < (dynamic)startbpm + duration) {
+			// Scales elapsed beats by 0.4 before the scene, camera and particle systems see them;
+			// 10 beats in gives 4.
+			var intensity = (((dynamic)Timeline).GetTimeInBpms() - startbpm) * 0.4;
+			var scale = 0.75;
+			
+			((dynamic)Renderer).Begin(HolObj1_rt1);
+				((dynamic)Renderer).ClearRenderTarget(0,0,0);
+				((dynamic)HolObj1_sceneglow).Update(intensity);	
+				((dynamic)HolObj1_sceneglow).Render();
+			((dynamic)Renderer).End();
+			
+			((dynamic)Renderer).BlurX(HolObj1_rt1, HolObj1_rt2, HolObj1_glow, HolObj1_glow2, 3, 0.005, 0.99);
+			((dynamic)Renderer).BlurY(HolObj1_rt2, HolObj1_rt1, HolObj1_glow2, HolObj1_glow, 3, 0.005, 0.99);
+			
+			((dynamic)Renderer).Begin();
+				((dynamic)Renderer).ClearRenderTarget(31, 36, 44);
+				((dynamic)HolObj1_scene).Update(intensity);
+				((dynamic)HolObj1_scene).Render();
+				
+				((dynamic)HolObj1_scene).ActivateCamera(intensity);
+				
+				((dynamic)HolObj1_ps3).Update(intensity);
+				((dynamic)HolObj1_ps3).Render(intensity);
+				((dynamic)HolObj1_ps4).Update(intensity);
+				((dynamic)HolObj1_ps4).Render(intensity);
+				
+				((dynamic)HolObj1_ps).Update(intensity/scale);
+				((dynamic)HolObj1_ps).Render(intensity/scale);
+				((dynamic)HolObj1_ps2).Update(intensity/scale);
+				((dynamic)HolObj1_ps2).Render(intensity/scale);
+			
+				((dynamic)HolObj1_glow).XPos = 0.484375;
+				((dynamic)HolObj1_glow).YPos = 0.484375;
+				((dynamic)HolObj1_glow).Intensity = 1;
+				((dynamic)HolObj1_glow).UpdateShape();
+				((dynamic)HolObj1_glow).Render();	
+			
+			// Dividing by 0.4 undoes the scaling to get elapsed beats, so fading starts 4 beats
+			// before the window ends. With duration 16, at beat 14 the argument is (14 - 16 + 4) /
+			// 4 = 0.5, rising toward 1 at the end.
+			if (intensity/0.4 > (dynamic)duration - 4)
+				((dynamic)Renderer).FadeDown((intensity/0.4 - duration + 4) / 4);			
+			((dynamic)Renderer).End();
+			
+			((dynamic)Renderer).Present();
+		}
+	}
+
+	/// <summary>
+	/// Counterpart to HolObj1 with the same glow-blur and scene passes, but it fades in at its
+	/// start instead of fading out.
+	/// </summary>
+	[JSFunction(JSFunctionAttributeEnum.HasThisObject | JSFunctionAttributeEnum.HasEngine)]
+	public static void Spike1(object @this, VsaEngine engine, object startbpm, object duration) {
+		while (((dynamic)Renderer).Running && ((dynamic)Timeline).GetTimeInBpms() < (dynamic)startbpm + duration) { 
+			// Elapsed beats are used unscaled here; each consumer receives half of the value.
+			var intensity = ((dynamic)Timeline).GetTimeInBpms() - startbpm;
+		
+			((dynamic)Renderer).Begin(Spike1_rt1);
+				((dynamic)Renderer).ClearRenderTarget(0,0,0);
+				((dynamic)Spike1_sceneglow).Update(intensity*0.5);
+				((dynamic)Spike1_sceneglow).Render();
+			((dynamic)Renderer).End();
+			
+			((dynamic)Renderer).BlurX(Spike1_rt1, Spike1_rt2, Spike1_glow, Spike1_glow2, 3, 0.008, 1.21);
+			((dynamic)Renderer).BlurY(Spike1_rt2, Spike1_rt1, Spike1_glow2, Spike1_glow, 3, 0.008, 1.21);
+			
+			((dynamic)Renderer).Begin();
+				((dynamic)Renderer).ClearRenderTarget(0, 0, 0);
+				((dynamic)Spike1_scene).Update(intensity*0.5);
+				((dynamic)Spike1_scene).Render();
+				
+				((dynamic)Spike1_scene).ActivateCamera(intensity*0.5);
+				
+				((dynamic)Spike1_ps3).Update(intensity*0.5);
+				((dynamic)Spike1_ps3).Render(intensity*0.5);
+				((dynamic)Spike1_ps4).Update(intensity*0.5);
+				((dynamic)Spike1_ps4).Render(intensity*0.5);
+				
+				((dynamic)Spike1_glow).XPos = 0.484375;
+				((dynamic)Spike1_glow).YPos = 0.484375;
+				((dynamic)Spike1_glow).Intensity = 1;
+				((dynamic)Spike1_glow).UpdateShape();
+				((dynamic)Spike1_glow).Render();	
+			
+			// Fades in over the first beat only: FadeUp gets 1 at the start, 0.5 half a beat in,
+			// and nothing from beat 1 on.
+			if (intensity < 1) {
+				((dynamic)Renderer).FadeUp(1-intensity);
+			}		
+			((dynamic)Renderer).End();
+			
+			((dynamic)Renderer).Present();
+		}
+	}
+}
