@@ -77,7 +77,7 @@ namespace FileSystem
                     t = 0;
                     while (b > 0)
                     {
-                        b = input.Read(butt, t, 640);
+                        b = input.Read(butt, t, Math.Min(640, butt.Length - t));
                         t += b;
                     }
                     // Duplicate names differing only in case make Add throw.

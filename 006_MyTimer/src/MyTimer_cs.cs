@@ -120,6 +120,37 @@ internal class Module{
 	public static unsafe bool IsRunning(TimerImp *timer){
 		return *(byte *)((nint)timer + 48) != 0;
 	}
+	/// <summary>
+	/// Elapsed seconds: (now while running, else stop) minus start, times seconds per count.
+	/// </summary>
+	public static unsafe double b (TimerImp *timer){
+		if (*(byte *)((nint)timer + 16) != 0){
+			_LARGE_INTEGER now;
+			if (*(byte *)((nint)timer + 48) != 0){
+				QueryPerformanceCounter (&now);
+			}else{
+				 *(long *)&now = *(long *)((nint)timer + 32);
+			}
+			return (*(long *)&now - *(long *)((nint)timer + 24)) * *(double *)((nint)timer + 8);
+		}
+		uint end = (*(byte *)((nint)timer + 48) != 0) ? timeGetTime () : (uint)*(int *)((nint)timer + 44);
+		return (uint)(end - (uint)*(int *)((nint)timer + 40)) * *(double *)((nint)timer + 8);
+	}
+}
+
+/// <summary>
+/// The timer's 56-byte block; its fields are reached by offset (see InitTimerImp).
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 56)]
+internal struct TimerImp{
+}
+
+/// <summary>
+/// A 64-bit count, as QueryPerformanceCounter and QueryPerformanceFrequency write it.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+internal struct _LARGE_INTEGER{
+	public long QuadPart;
 }
 
 namespace MyTimer{
