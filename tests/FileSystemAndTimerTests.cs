@@ -8,16 +8,14 @@ public class FileSystemTests
     [Fact]
     public void ReadsEntriesBackFromTheShiftedArchiveByBackslashAndMixedCaseNames()
     {
-        byte[] big = Enumerable.Range(0, 1500).Select(i => (byte)(i * 7)).ToArray();
-        byte[] small = { 1, 2, 3 };
-        FileSystem.FileSystem.ContentDir = Archive.Write(("dir/sub/big.bin", big), ("small.txt", small));
+        Archive.Use();
 
         var read = new MemoryStream();
         FileSystem.FileSystem.GetStream("Dir\\SUB\\Big.bin").CopyTo(read);
-        Assert.Equal(big, read.ToArray());
+        Assert.Equal(Archive.Big, read.ToArray());
         read = new MemoryStream();
         FileSystem.FileSystem.GetStream("SMALL.txt").CopyTo(read);
-        Assert.Equal(small, read.ToArray());
+        Assert.Equal(new byte[] { 1, 2, 3 }, read.ToArray());
     }
 }
 

@@ -34,18 +34,18 @@ namespace Dynamics
 
 		public bool Eval(float time)
 		{
-			// The last key is never examined; with only the initial key the result is always
-			// false.
-			for(int i=0; i<m_KeyValueList.Count-1; i++)
+			// The value of the last key reached by time; before the first key, the initial value.
+			bool result = ((KeyValue) m_KeyValueList[0]).val;
+			for(int i=0; i<m_KeyValueList.Count; i++)
 			{
 				KeyValue val = (KeyValue) m_KeyValueList[i];
 				if (val.Time > time)
-					return val.val;
-
+					return result;
+				result = val.val;
 
 			}
 
-			return false;
+			return result;
 
 		}
 

@@ -81,7 +81,7 @@ namespace Dynamics
 
 			if (next != null)
 				return next.Value;
-			else return 0.0f;
+			else return prev.Value;
 
 
 

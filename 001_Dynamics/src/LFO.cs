@@ -44,18 +44,17 @@ namespace Dynamics
 					return (Offset + (float) System.Math.Sin(System.Math.PI*2.0*(time*Frequence+Phase))*this.Amplitude);
 
 				case LFOMode.Square:
-					// Compares against zero, so the output is the low level except at exact period
-					// starts.
-					if (((time + Phase)%(1.0F/Frequence))*Frequence>0.0F/Frequence)
+					// High for the first half of each period, low for the second.
+					if (((time + Phase)%(1.0F/Frequence))*Frequence>0.5F)
 						return (Offset-0.5F*Amplitude);
 					else return (Offset+0.5F*Amplitude);
 
 				case LFOMode.Triangle:
 					// The first half rises and the second falls, both between Offset-Amplitude/2
 					// and Offset+Amplitude/2.
-					if (((time + Phase)%(1.0F/Frequence))*Frequence>0.5F/Frequence)
+					if (((time + Phase)%(1.0F/Frequence))*Frequence>0.5F)
 						return (Offset - ((time + Phase)%(1.0F/Frequence))*Frequence*2.0F*Amplitude + Amplitude*1.5F);
-					else return (Offset + ((time + Phase)%(1.0F/Frequence))*Frequence*Amplitude - Amplitude*0.5F);
+					else return (Offset + ((time + Phase)%(1.0F/Frequence))*Frequence*2.0F*Amplitude - Amplitude*0.5F);
 			}
 			return 0.0F;
 		}
