@@ -11,7 +11,7 @@ namespace GraphicsEngine
 	public class RenderTarget : Image
 	{
 		// Members
-		private Texture m_RenderTarget;
+		private Microsoft.DirectX.Direct3D.Texture m_RenderTarget;
 		private Surface m_RenderTargetSurface;
 		private RenderToSurface m_RenderToSurface;
 		private Viewport m_Viewport;
@@ -19,6 +19,23 @@ namespace GraphicsEngine
 		private bool m_MipMap;
 		public int Width;
 		public int Height;
+
+		// Constructor
+		public RenderTarget(int size, bool depthBuffer, bool mipMap)
+		{
+			m_Size = size;
+			m_MipMap = mipMap;
+			Width = size;
+			Height = size;
+			m_RenderTarget = new Microsoft.DirectX.Direct3D.Texture(Graphics.D3D_Device, size, size, mipMap ? 0 : 1, Usage.RenderTarget, Format.A8R8G8B8, Pool.Default);
+			m_RenderTargetSurface = m_RenderTarget.GetSurfaceLevel(0);
+			// A depth buffer only for targets that get a 3D scene drawn into them.
+			m_RenderToSurface = new RenderToSurface(Graphics.D3D_Device, size, size, Format.A8R8G8B8, depthBuffer, DepthFormat.D16);
+			m_Viewport = new Viewport();
+			m_Viewport.Width = size;
+			m_Viewport.Height = size;
+			m_Viewport.MaxZ = 1.0f;
+		}
 
 		// Methods
 		public	void Begin()
@@ -36,7 +53,7 @@ namespace GraphicsEngine
 				m_RenderToSurface.EndScene(Filter.None);
 		}
 
-		public Texture GetTexture()
+		public Microsoft.DirectX.Direct3D.Texture GetTexture()
 		{
 			return m_RenderTarget;
 		}
