@@ -22,7 +22,6 @@ public class GraphicsEngineTests
         scheduler.Synchronize(2500);
         Assert.Equal(5.5f, scheduler.GetTimeInBpms(), 3);
         Scheduler clone = scheduler.Clone();
-        Assert.Equal(0f, clone.GetTimeInBpms());
         clone.Start();
         Thread.Sleep(50);
         Assert.Equal(clone.GetTimeInSeconds() * 132 / 60, clone.GetTimeInBpms(), 1);

@@ -21,6 +21,51 @@ namespace ParticleAnimation {
         public float Thickness;
         public Microsoft.DirectX.Direct3D.Material SpriteMaterial;
 
+        /// <summary>
+        /// One ring of segments + 1 vertices per particle; env turns on environment mapping by
+        /// camera-space normals.
+        /// </summary>
+        public CylinderVisualizer (Cluster cluster, float thickness, int segments, GraphicsEngine.Image image, bool env) {
+            m_Cluster = cluster;
+            Thickness = thickness;
+            m_Segments = segments;
+            m_Image = image;
+            m_Env = env;
+            SpriteMaterial = new Microsoft.DirectX.Direct3D.Material ();
+            SpriteMaterial.Diffuse = Color.White;
+            SpriteMaterial.Ambient = Color.White;
+
+            verts = new CustomVertex.PositionNormalTextured[cluster.MaxParticleCount * (segments + 1)];
+            for (int i = 0; i < cluster.MaxParticleCount; ++i) {
+                for (int j = 0; j < segments + 1; ++j) {
+                    verts[i * (segments + 1) + j].Tu = (float)j / segments;
+                    verts[i * (segments + 1) + j].Tv = (float)i / cluster.MaxParticleCount;
+                }
+            }
+            m_vb = new Microsoft.DirectX.Direct3D.VertexBuffer (Graphics.D3D_Device, verts.Length * CustomVertex.PositionNormalTextured.StrideSize, Usage.Dynamic | Usage.WriteOnly, CustomVertex.PositionNormalTextured.Format, Pool.Default);
+
+            // Two triangles per segment between each ring and the next.
+            int rings = Math.Max (cluster.MaxParticleCount - 2, 0);
+            short[] indices = new short[rings * segments * 6];
+            for (int i = 0; i < rings; ++i) {
+                for (int j = 0; j < segments; ++j) {
+                    int a = i * (segments + 1) + j;
+                    int b = a + segments + 1;
+                    int k = (i * segments + j) * 6;
+                    indices[k + 0] = (short)a;
+                    indices[k + 1] = (short)b;
+                    indices[k + 2] = (short)(a + 1);
+                    indices[k + 3] = (short)(a + 1);
+                    indices[k + 4] = (short)b;
+                    indices[k + 5] = (short)(b + 1);
+                }
+            }
+            m_ib = new Microsoft.DirectX.Direct3D.IndexBuffer (Graphics.D3D_Device, Math.Max (indices.Length * 2, 2), Usage.WriteOnly, Pool.Default, true);
+            GraphicsStream s = m_ib.Lock (0, indices.Length * 2, 0);
+            s.Write (indices);
+            m_ib.Unlock ();
+        }
+
         public void Update (ParticleSystem parent, float time) {
             Matrix transform = parent.SystemNode.GetWorldTransform (time);
             // The node's X axis seeds the ring orientation so the tube doesn't twist randomly.

@@ -52,6 +52,53 @@ namespace ParticleAnimation
 		public SpriteBlend BlendMode;
 		public Color SpriteColor;
 
+		/// <summary>
+		/// Each particle is a streak of three quads along its motion: a cap, the stretched middle
+		/// and a cap. TexBorder is where the caps end along the texture's v axis.
+		/// </summary>
+		public MotionSpriteVisualizer(Cluster cluster, Image image, float size, float length, float texBorder, bool followNode)
+		{
+			m_Cluster = cluster;
+			m_Image = image;
+			Size = size;
+			Length = length;
+			FollowNode = followNode;
+			SpriteColor = Color.White;
+			m_Material = new Material();
+			m_Material.Diffuse = Color.White;
+			m_Material.Ambient = Color.White;
+
+			verts = new CustomVertex.PositionColoredTextured[cluster.MaxParticleCount * 8];
+			float[] v = { 0.0f, texBorder, 1.0f - texBorder, 1.0f };
+			for (int i = 0; i < verts.Length; i++)
+			{
+				verts[i].Tu = i % 2;
+				verts[i].Tv = v[(i % 8) / 2];
+			}
+			m_vb = new VertexBuffer(Graphics.D3D_Device, verts.Length * CustomVertex.PositionColoredTextured.StrideSize, Usage.Dynamic | Usage.WriteOnly, CustomVertex.PositionColoredTextured.Format, Pool.Default);
+
+			// Three quads of two triangles per particle, each quad from two vertex pairs.
+			short[] indices = new short[cluster.MaxParticleCount * 18];
+			for (int i = 0; i < cluster.MaxParticleCount; i++)
+			{
+				for (int q = 0; q < 3; q++)
+				{
+					int a = i * 8 + q * 2;
+					int k = i * 18 + q * 6;
+					indices[k + 0] = (short)a;
+					indices[k + 1] = (short)(a + 1);
+					indices[k + 2] = (short)(a + 2);
+					indices[k + 3] = (short)(a + 2);
+					indices[k + 4] = (short)(a + 1);
+					indices[k + 5] = (short)(a + 3);
+				}
+			}
+			m_ib = new IndexBuffer(Graphics.D3D_Device, indices.Length * 2, Usage.WriteOnly, Pool.Default, true);
+			GraphicsStream s = m_ib.Lock(0, indices.Length * 2, 0);
+			s.Write(indices);
+			m_ib.Unlock();
+		}
+
 		public void Update(ParticleSystem parent, float time)
 		{
 			// The view matrix transforms world space into camera space. Its columns hold the
@@ -183,33 +230,33 @@ namespace ParticleAnimation
 			if (BlendMode != 0)
 			{
 				Graphics.D3D_Device.RenderState.AlphaBlendEnable = true;
-				//premultiplied
-				if (BlendMode == SpriteBlend.Premultiplied)
+				//add
+				if (BlendMode == SpriteBlend.Add)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.One;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.One;
 				}
-				//add
-				else if (BlendMode == SpriteBlend.Add)
+				//multiply
+				else if (BlendMode == SpriteBlend.Mul)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.DestinationColor;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
 				}
-				//multiply standard
-				else if (BlendMode == SpriteBlend.MultiplyStandard)
+				//multiply 2x
+				else if (BlendMode == SpriteBlend.Mul2x)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.DestinationColor;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.SourceColor;
 				}
-				//multiply premultiplied
-				else if (BlendMode == SpriteBlend.MultiplyPremultiplied)
+				//alpha
+				else if (BlendMode == SpriteBlend.Alpha)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.SourceAlpha;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
 
 				}
-				//color burn
-				else if (BlendMode == SpriteBlend.ColoredBurn)
+				//invert multiply
+				else if (BlendMode == SpriteBlend.InvertMul)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.InvDestinationColor;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
@@ -280,6 +327,46 @@ namespace ParticleAnimation
 
 		public Color SpriteColor;
 		public SpriteBlend BlendMode;
+
+		/// <summary>
+		/// Each particle is one camera-facing quad of four vertices.
+		/// </summary>
+		public SpriteVisualizer(Cluster cluster, Image image, float size, bool followNode)
+		{
+			m_Cluster = cluster;
+			m_Image = image;
+			Size = size;
+			FollowNode = followNode;
+			SpriteColor = Color.White;
+			SpriteMaterial = new Material();
+			SpriteMaterial.Diffuse = Color.White;
+			SpriteMaterial.Ambient = Color.White;
+
+			verts = new CustomVertex.PositionColoredTextured[cluster.MaxParticleCount * 4];
+			for (int i = 0; i < verts.Length; i++)
+			{
+				verts[i].Tu = (i % 4) % 2;
+				verts[i].Tv = (i % 4) / 2;
+			}
+			m_vb = new VertexBuffer(Graphics.D3D_Device, verts.Length * CustomVertex.PositionColoredTextured.StrideSize, Usage.Dynamic | Usage.WriteOnly, CustomVertex.PositionColoredTextured.Format, Pool.Default);
+
+			// Vertices 0 and 1 are the top corners, 2 and 3 the bottom ones; both triangles wind
+			// clockwise as seen from the camera.
+			short[] indices = new short[cluster.MaxParticleCount * 6];
+			for (int i = 0; i < cluster.MaxParticleCount; i++)
+			{
+				indices[i * 6 + 0] = (short)(i * 4);
+				indices[i * 6 + 1] = (short)(i * 4 + 1);
+				indices[i * 6 + 2] = (short)(i * 4 + 2);
+				indices[i * 6 + 3] = (short)(i * 4 + 2);
+				indices[i * 6 + 4] = (short)(i * 4 + 1);
+				indices[i * 6 + 5] = (short)(i * 4 + 3);
+			}
+			m_ib = new IndexBuffer(Graphics.D3D_Device, indices.Length * 2, Usage.WriteOnly, Pool.Default, true);
+			GraphicsStream s = m_ib.Lock(0, indices.Length * 2, 0);
+			s.Write(indices);
+			m_ib.Unlock();
+		}
 
 		public void Update(ParticleSystem parent, float time)
 		{
@@ -433,33 +520,33 @@ namespace ParticleAnimation
 			if (BlendMode != 0)
 			{
 				Graphics.D3D_Device.RenderState.AlphaBlendEnable = true;
-				//premultiplied
-				if (BlendMode == SpriteBlend.Premultiplied)
+				//add
+				if (BlendMode == SpriteBlend.Add)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.One;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.One;
 				}
-				//add
-				else if (BlendMode == SpriteBlend.Add)
+				//multiply
+				else if (BlendMode == SpriteBlend.Mul)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.DestinationColor;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
 				}
-				//multiply standard
-				else if (BlendMode == SpriteBlend.MultiplyStandard)
+				//multiply 2x
+				else if (BlendMode == SpriteBlend.Mul2x)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.DestinationColor;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.SourceColor;
 				}
-				//multiply premultiplied
-				else if (BlendMode == SpriteBlend.MultiplyPremultiplied)
+				//alpha
+				else if (BlendMode == SpriteBlend.Alpha)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.SourceAlpha;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
 
 				}
-				//color burn
-				else if (BlendMode == SpriteBlend.ColoredBurn)
+				//invert multiply
+				else if (BlendMode == SpriteBlend.InvertMul)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.InvDestinationColor;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;

@@ -55,6 +55,7 @@ namespace Microsoft.DirectX.Direct3D
     public enum Filter { None = 1, Point = 2, Linear = 3 }
     public enum TextureOperation { Disable = 1, SelectArg1 = 2, SelectArg2 = 3, Modulate = 4, Modulate2X = 5, Modulate4X = 6, Add = 7, AddSigned = 8, AddSigned2X = 9, Subtract = 10, AddSmooth = 11, DotProduct3 = 24 }
     public enum TextureArgument { Diffuse = 0, Current = 1, TextureColor = 2 }
+    public enum TextureCoordinateIndex { PassThru = 0, CameraSpaceNormal = 0x10000, CameraSpacePosition = 0x20000, CameraSpaceReflectionVector = 0x30000 }
     public enum TextureTransform { Disable = 0, Count1 = 1, Count2 = 2, Count3 = 3, Count4 = 4 }
     public enum TransformType { View = 2, Projection = 3, World = 256 }
     public enum MeshFlags { Managed = 0x220 }
@@ -102,7 +103,7 @@ namespace Microsoft.DirectX.Direct3D
             FogEnable, ColorVertex = true, SpecularEnable;
         public Blend SourceBlend = Blend.One, DestinationBlend = Blend.Zero;
         public Cull CullMode = Cull.CounterClockwise;
-        public int Ambient;
+        public Color Ambient;
         public ColorSource AmbientMaterialSource, DiffuseMaterialSource = ColorSource.Color1, SpecularMaterialSource;
         public FogMode FogTableMode;
     }
