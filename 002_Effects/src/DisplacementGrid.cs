@@ -24,7 +24,7 @@ namespace Effects
 		int m_vCount;
 		int m_pCount;
 
-		public SpriteBlend BlendMode = SpriteBlend.Normal;
+		public SpriteBlend BlendMode = SpriteBlend.None;
 
 		ArrayList DisplacementFunctions = new System.Collections.ArrayList();
 
@@ -202,23 +202,23 @@ namespace Effects
 
 		public void Render()
 		{
-			// Every mode except Normal enables alpha blending; a mode not listed keeps whatever
+			// Every mode except None enables alpha blending; a mode not listed keeps whatever
 			// blend factors were last set on the device.
-			if (BlendMode != SpriteBlend.Normal)
+			if (BlendMode != SpriteBlend.None)
 			{
 				Graphics.D3D_Device.RenderState.AlphaBlendEnable = true;
 
-				if (BlendMode == SpriteBlend.Additive)
+				if (BlendMode == SpriteBlend.Add)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.One;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.One;
 				}
-				else if (BlendMode == SpriteBlend.Multiply)
+				else if (BlendMode == SpriteBlend.Mul)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.DestinationColor;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
 				}
-				else if (BlendMode == SpriteBlend.Multiply2X)
+				else if (BlendMode == SpriteBlend.Mul2x)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.DestinationColor;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.SourceColor;
@@ -228,7 +228,7 @@ namespace Effects
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.SourceAlpha;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
 				}
-				else if (BlendMode == SpriteBlend.Inverse)
+				else if (BlendMode == SpriteBlend.InvertMul)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.InvDestinationColor;
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;

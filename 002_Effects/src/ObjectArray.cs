@@ -54,7 +54,7 @@ namespace Effects
 				// src*(1-dst)+dst, a screen-style lighten. Any other mode value leaves the
 				// previous blend factors in place.
 				Graphics.D3D_Device.RenderState.AlphaBlendEnable=true;
-				if (BlendMode==SpriteBlend.AlphaBlend) 
+				if (BlendMode==SpriteBlend.Add) 
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend=Blend.One;
 					Graphics.D3D_Device.RenderState.DestinationBlend=Blend.One;
@@ -115,7 +115,7 @@ namespace Effects
 
 			Graphics.D3D_Device.SetStreamSource(0, m_vb, 0, CustomVertex.PositionColoredTextured.StrideSize);
 			Graphics.D3D_Device.Indices = m_ib;
-			Graphics.D3D_Device.VertexFormat=CustomVertexFormats.PositionColoredTextured;
+			Graphics.D3D_Device.VertexFormat=CustomVertex.PositionColoredTextured.Format;
 			Graphics.D3D_Device.RenderState.CullMode=Cull.CounterClockwise;
 			Graphics.D3D_Device.RenderState.FogEnable=false;
 			Graphics.D3D_Device.DrawIndexedPrimitives (PrimitiveType.TriangleList, 0, 

@@ -18,6 +18,16 @@ namespace Effects {
 		public float ScaleZ;
 		Vector3 Position;
 		Vector3 Scale;
+
+		/// <summary>
+		/// Starts as the identity: unit scales, no rotation or translation.
+		/// </summary>
+		public Transform() {
+			ScaleX = 1;
+			ScaleY = 1;
+			ScaleZ = 1;
+			Scale = new Vector3(1, 1, 1);
+		}
 		/// <summary>
 		/// Row-vector order: scale first, then pre-rotation, translation and post-rotation.
 		/// </summary>

@@ -17,6 +17,16 @@ namespace Effects {
 		public float ScaleZ;
 		Vector3 Position;
 		Vector3 Scale;
+
+		/// <summary>
+		/// Starts as the identity: unit scales, no rotation or translation.
+		/// </summary>
+		public Transform2() {
+			ScaleX = 1;
+			ScaleY = 1;
+			ScaleZ = 1;
+			Scale = new Vector3(1, 1, 1);
+		}
 		public Matrix GetMatrix() {
 			// Applied left to right: move by −Position, undo the accumulated Scale, apply this
 			// step's scale, rotate, translate, restore Scale, move back by Position, then

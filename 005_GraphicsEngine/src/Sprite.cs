@@ -292,6 +292,14 @@ namespace GraphicsEngine
 		Alpha = 3,
 		InvertMul = 4,
 		Mul2x = 5,
+		/// <summary>
+		/// Blend factor pairs only the object array sets: InvDestColor/One, InvDestColor/InvSrcColor,
+		/// SrcColor/InvSrcColor and DestColor/InvSrcColor.
+		/// </summary>
+		ColorAdd = 6,
+		ColorSub = 7,
+		ColorMod = 8,
+		ColorCopy = 9,
 	}
 
 	/// <summary>
