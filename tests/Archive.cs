@@ -21,6 +21,7 @@ static class Archive
         ["model.x"] = Encoding.ASCII.GetBytes("xof 0303txt 0032\n"),
         ["tex.png"] = Png(),
         ["scene.fxo"] = Encoding.ASCII.GetBytes(SceneText.Sample),
+        ["music/tone.mp3"] = File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(typeof(Archive).Assembly.Location), "data", "tone.mp3")),
         ["noscene.fxo"] = Encoding.ASCII.GetBytes("int Content = 0;\ntechnique T { pass P {} }\n"),
     };
 

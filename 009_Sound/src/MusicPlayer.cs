@@ -1,5 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Security;
+using NLayer;
+using SoundOutput;
 
 namespace Sound
 {
@@ -101,39 +107,128 @@ namespace Sound
 
 internal class Module
 {
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity, SpecialName]
-	public unsafe static extern SoundCore* ConstructSoundCore(SoundCore* core, sbyte* filename);
+	// The output of each core and the buffer of its spectrum, by the handle the core holds.
+	static readonly List<WaveOut> Cores = new List<WaveOut>();
+	static readonly List<IntPtr> Spectra = new List<IntPtr>();
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void* @new(uint p0);
+	static unsafe WaveOut Output(SoundCore* core)
+	{
+		lock (Cores)
+			return Cores[core->Handle];
+	}
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void delete(void* p0);
+	[MethodImpl(MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity, SpecialName]
+	public unsafe static SoundCore* ConstructSoundCore(SoundCore* core, sbyte* filename)
+	{
+		// The music is opened through the content file, decoded whole and handed to the output.
+		Stream stream = FileSystem.FileSystem.GetStream(new string(filename));
+		MpegFile mp3 = new MpegFile(stream);
+		List<float> samples = new List<float>();
+		float[] buffer = new float[4608];
+		int read;
+		while ((read = mp3.ReadSamples(buffer, 0, buffer.Length)) > 0)
+		{
+			for (int i = 0; i < read; i++)
+				samples.Add(buffer[i]);
+		}
+		lock (Cores)
+		{
+			core->Handle = Cores.Count;
+			Cores.Add(new WaveOut(samples.ToArray(), mp3.SampleRate, mp3.Channels));
+			Spectra.Add(Marshal.AllocHGlobal(512 * sizeof(float)));
+		}
+		core->SpectrumEnabled = 0;
+		core->SpectrumCount = 0;
+		return core;
+	}
+
+	[MethodImpl(MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
+	public unsafe static void* @new(uint p0)
+	{
+		return (void*)Marshal.AllocHGlobal((int)p0);
+	}
+
+	[MethodImpl(MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
+	public unsafe static void delete(void* p0)
+	{
+		Marshal.FreeHGlobal((IntPtr)p0);
+	}
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public unsafe static extern void* DeleteSoundCore(SoundCore* core, uint flags);
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void Start(SoundCore* core);
+	[MethodImpl(MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
+	public unsafe static void Start(SoundCore* core)
+	{
+		Output(core).Play();
+	}
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void Stop(SoundCore* core);
+	[MethodImpl(MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
+	public unsafe static void Stop(SoundCore* core)
+	{
+		Output(core).Stop();
+	}
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public unsafe static extern float GetMilliSeconds(SoundCore* core);
+	[MethodImpl(MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
+	public unsafe static float GetMilliSeconds(SoundCore* core)
+	{
+		WaveOut output = Output(core);
+		return output.Position * 1000.0f / output.SampleRate;
+	}
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void EnableSpectrum(SoundCore* core);
+	[MethodImpl(MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
+	public unsafe static void EnableSpectrum(SoundCore* core)
+	{
+		core->SpectrumEnabled = 1;
+	}
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void DisableSpectrum(SoundCore* core);
+	[MethodImpl(MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
+	public unsafe static void DisableSpectrum(SoundCore* core)
+	{
+		core->SpectrumEnabled = 0;
+	}
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public unsafe static extern float* GetSpectrum(SoundCore* core);
+	[MethodImpl(MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
+	public unsafe static float* GetSpectrum(SoundCore* core)
+	{
+		if (core->SpectrumEnabled == 0)
+			return null;
+		// Magnitudes of the 1024 samples from the play position on, Hann windowed: bin k is
+		// k * SampleRate / 1024 Hz.
+		float[] x = Output(core).Read(1024);
+		float* spectrum;
+		lock (Cores)
+			spectrum = (float*)Spectra[core->Handle];
+		core->SpectrumCount++;
+		for (int k = 0; k < 512; k++)
+		{
+			double re = 0, im = 0;
+			for (int n = 0; n < 1024; n++)
+			{
+				double w = x[n] * (0.5 - 0.5 * Math.Cos(2 * Math.PI * n / 1023));
+				re += w * Math.Cos(2 * Math.PI * k * n / 1024);
+				im -= w * Math.Sin(2 * Math.PI * k * n / 1024);
+			}
+			spectrum[k] = (float)Math.Sqrt(re * re + im * im);
+		}
+		return spectrum;
+	}
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public unsafe static extern void DestroySoundCore(SoundCore* core);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public unsafe static extern int NativeHelper(void* p0, uint p1, void* p2);
+}
+
+/// <summary>
+/// The 12-byte core MusicPlayer allocates: which output plays it, whether the spectrum is on, and
+/// how many spectra it has given.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+internal struct SoundCore
+{
+	public int Handle;
+	public int SpectrumEnabled;
+	public int SpectrumCount;
 }
