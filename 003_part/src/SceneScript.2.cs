@@ -1474,7 +1474,7 @@ Obj1Script = FunctionDeclaration.JScriptFunctionDeclaration(typeof(SceneScript).
 			SetMember(MultPart1_gradient, "Height", 1);
 			// Multiply darkens whatever lies beneath, so this sprite has to be drawn after the
 			// layers it should tint.
-			SetMember(MultPart1_gradient, "BlendMode", SpriteBlend.Multiply);
+			SetMember(MultPart1_gradient, "BlendMode", SpriteBlend.Mul);
 			SetMember(MultPart1_gradient, "Intensity", 1.0);
 			SetMember(MultPart1_gradient, "Angle", 0);
 			MultPart1_drag = new DragAffector(0.05f);
@@ -1571,7 +1571,7 @@ Obj1Script = FunctionDeclaration.JScriptFunctionDeclaration(typeof(SceneScript).
 			Array1_img1 = new Texture(@"cytarel\common\images\particle2_1_gro.png");
 			// The object array of tentacles is attached to node 0x10000000. The Start scales set
 			// here are overwritten each frame by the part's current window.
-			Array1_oa = new ObjectArray(GetSceneNode(Array1_scene, 0x10000000), SourceObject.Tentacle, (Image)Array1_img1, 110, 0, 110, 0, 0, 0);
+			Array1_oa = new ObjectArray2(GetSceneNode(Array1_scene, 0x10000000), SourceObject.Tentacle, (Image)Array1_img1, 110, 0, 110, 0, 0, 0);
 			SetMember(GetMember(Array1_oa, "Start"), "ScaleX", 0.8);
 			SetMember(GetMember(Array1_oa, "Start"), "ScaleY", 0.1);
 			SetMember(GetMember(Array1_oa, "Start"), "ScaleZ", 0.2);
@@ -1715,7 +1715,7 @@ Obj1Script = FunctionDeclaration.JScriptFunctionDeclaration(typeof(SceneScript).
 			SetMember(Tent1_gradient, "YPos", 0.5);
 			SetMember(Tent1_gradient, "Width", 1);
 			SetMember(Tent1_gradient, "Height", 1);
-			SetMember(Tent1_gradient, "BlendMode", SpriteBlend.Multiply);
+			SetMember(Tent1_gradient, "BlendMode", SpriteBlend.Mul);
 			SetMember(Tent1_gradient, "Intensity", 1.0);
 			SetMember(Tent1_gradient, "Angle", 0);
 			CallMember(Tent1_sprite1, "UpdateShape");

@@ -138,7 +138,7 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
         WriteLateProperty(Part1_logo, "Height", 1.0666666666666667, engine);
         // Called after setting the geometry and before Render so the new shape is used.
         CallLateMethod(Part1_logo, "UpdateShape", engine);
-        WriteLateProperty(Part1_logo, "BlendMode", GraphicsEngine.SpriteBlend.Additive, engine);
+        WriteLateProperty(Part1_logo, "BlendMode", GraphicsEngine.SpriteBlend.Add, engine);
         WriteLateProperty(Part1_logo, "Intensity", intensity, engine);
         CallLateMethod(Part1_logo, "Render", engine);
     }

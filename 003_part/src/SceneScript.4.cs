@@ -16,12 +16,12 @@ public partial class SceneScript
 		// list.
 		if (((dynamic)Renderer).Running)
 		{
-			((dynamic)MultPart1_ps).Sync=Timeline;
-			((dynamic)MultPart1_ps2).Sync=Timeline;
-			((dynamic)MultPart1_ps).Offset=startbpm;
-			((dynamic)MultPart1_ps2).Offset=startbpm;
-			((dynamic)MultPart1_ps).UpdateStep=0.025;
-			((dynamic)MultPart1_ps2).UpdateStep=0.025;
+			((dynamic)MultPart1_ps).Sync=(dynamic)Timeline;
+			((dynamic)MultPart1_ps2).Sync=(dynamic)Timeline;
+			((dynamic)MultPart1_ps).Offset=(float)startbpm;
+			((dynamic)MultPart1_ps2).Offset=(float)startbpm;
+			((dynamic)MultPart1_ps).UpdateStep=0.025f;
+			((dynamic)MultPart1_ps2).UpdateStep=0.025f;
 			((dynamic)MultPart1_ps).Enable=true;
 			((dynamic)MultPart1_ps2).Enable=true;
 			((dynamic)Renderer).UpdateRate=30;
@@ -35,15 +35,15 @@ public partial class SceneScript
 			{
 				// Beats elapsed since the scene began; the camera and both particle systems are
 				// driven by this, not by absolute timeline time.
-				var time=((dynamic)Timeline).GetTimeInBpms()-startbpm;
-				((dynamic)Renderer).Begin(MultPart1_rt1);
+				var time=(float)(((dynamic)Timeline).GetTimeInBpms()-startbpm);
+				((dynamic)Renderer).Begin((dynamic)MultPart1_rt1);
 				((dynamic)Renderer).ClearRenderTarget();
 				((dynamic)MultPart1_scene).ActivateCamera(time);
 				((dynamic)MultPart1_ps).Render(time);
 				((dynamic)MultPart1_ps2).Render(time);
 				((dynamic)Renderer).End();
 
-				((dynamic)Renderer).Begin(MultPart1_srcrt);
+				((dynamic)Renderer).Begin((dynamic)MultPart1_srcrt);
 				((dynamic)Renderer).ClearRenderTarget();
 				((dynamic)MultPart1_sprite1).UpdateShape();
 				((dynamic)MultPart1_sprite2).UpdateShape();
@@ -52,14 +52,14 @@ public partial class SceneScript
 				((dynamic)Renderer).End();
 
 
-				((dynamic)Renderer).BlurX(MultPart1_srcrt,MultPart1_resrt,MultPart1_glow1,MultPart1_glow2,3,0.009,1.51);
-				((dynamic)Renderer).BlurY(MultPart1_resrt,MultPart1_srcrt,MultPart1_glow2,MultPart1_glow1,3,0.009,1.51);
+				((dynamic)Renderer).BlurX((dynamic)MultPart1_srcrt,(dynamic)MultPart1_resrt,(dynamic)MultPart1_glow1,(dynamic)MultPart1_glow2,3,0.009f,1.51f);
+				((dynamic)Renderer).BlurY((dynamic)MultPart1_resrt,(dynamic)MultPart1_srcrt,(dynamic)MultPart1_glow2,(dynamic)MultPart1_glow1,3,0.009f,1.51f);
 
 				((dynamic)Renderer).Begin();
 				((dynamic)Renderer).ClearRenderTarget();
 
-				((dynamic)MultPart1_glow1).XPos=0.5*0.9375;
-				((dynamic)MultPart1_glow1).YPos=0.5*0.9375;
+				((dynamic)MultPart1_glow1).XPos=0.5f*0.9375f;
+				((dynamic)MultPart1_glow1).YPos=0.5f*0.9375f;
 				((dynamic)MultPart1_glow1).Intensity=1;
 				((dynamic)MultPart1_glow1).UpdateShape();
 				((dynamic)MultPart1_glow1).Render();
@@ -84,7 +84,7 @@ public partial class SceneScript
 		}
 	}
 
-	public static void AddObj1(dynamic startbpm, dynamic duration)
+	public static void AddObj1(object @this, Microsoft.JScript.Vsa.VsaEngine engine, dynamic startbpm, dynamic duration)
 	{
 		if (((dynamic)Renderer).Running)
 		{
@@ -92,7 +92,7 @@ public partial class SceneScript
 			// Same exit rule as the particle scene: the end of the span or the renderer stopping.
 			while (((dynamic)Timeline).GetTimeInBpms()<startbpm+duration && ((dynamic)Renderer).Running)
 			{
-				var time=((dynamic)Timeline).GetTimeInBpms()-startbpm;
+				var time=(float)(((dynamic)Timeline).GetTimeInBpms()-startbpm);
 				((dynamic)Renderer).Begin();
 				((dynamic)Renderer).ClearRenderTarget(Color.FromArgb(0,0,0));
 				((dynamic)AddObj1_infosprite).UpdateShape();
@@ -103,7 +103,7 @@ public partial class SceneScript
 				// duration under 16 the fade is already partway in at the start.
 				if (time>duration-16)
 				{
-					((dynamic)Renderer).FadeDown((time-duration+16)/16.0);
+					((dynamic)Renderer).FadeDown((float)((time-duration+16)/16.0));
 				}
 
 				((dynamic)Renderer).End();

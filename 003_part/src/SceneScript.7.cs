@@ -7,20 +7,20 @@ public partial class SceneScript
 	public static void HolObj1(object @this, VsaEngine engine, object startbpm, object duration) { 
 		// Runs one frame per pass until rendering stops or the timeline reaches startbpm +
 		// duration, so the scene covers exactly the beat window it was given.
-		while (((dynamic)Renderer).Running && ((dynamic)Timeline).GetTimeInBpms() < (dynamic)startbpm + duration) {
+		while (((dynamic)Renderer).Running && ((dynamic)Timeline).GetTimeInBpms() < (dynamic)startbpm + (dynamic)duration) {
 			// Scales elapsed beats by 0.4 before the scene, camera and particle systems see them;
 			// 10 beats in gives 4.
-			var intensity = (((dynamic)Timeline).GetTimeInBpms() - startbpm) * 0.4;
-			var scale = 0.75;
+			var intensity = (float)((((dynamic)Timeline).GetTimeInBpms() - (dynamic)startbpm) * 0.4);
+			var scale = 0.75f;
 			
-			((dynamic)Renderer).Begin(HolObj1_rt1);
+			((dynamic)Renderer).Begin((dynamic)HolObj1_rt1);
 				((dynamic)Renderer).ClearRenderTarget(0,0,0);
 				((dynamic)HolObj1_sceneglow).Update(intensity);	
 				((dynamic)HolObj1_sceneglow).Render();
 			((dynamic)Renderer).End();
 			
-			((dynamic)Renderer).BlurX(HolObj1_rt1, HolObj1_rt2, HolObj1_glow, HolObj1_glow2, 3, 0.005, 0.99);
-			((dynamic)Renderer).BlurY(HolObj1_rt2, HolObj1_rt1, HolObj1_glow2, HolObj1_glow, 3, 0.005, 0.99);
+			((dynamic)Renderer).BlurX((dynamic)HolObj1_rt1, (dynamic)HolObj1_rt2, (dynamic)HolObj1_glow, (dynamic)HolObj1_glow2, 3, 0.005f, 0.99f);
+			((dynamic)Renderer).BlurY((dynamic)HolObj1_rt2, (dynamic)HolObj1_rt1, (dynamic)HolObj1_glow2, (dynamic)HolObj1_glow, 3, 0.005f, 0.99f);
 			
 			((dynamic)Renderer).Begin();
 				((dynamic)Renderer).ClearRenderTarget(31, 36, 44);
@@ -39,8 +39,8 @@ public partial class SceneScript
 				((dynamic)HolObj1_ps2).Update(intensity/scale);
 				((dynamic)HolObj1_ps2).Render(intensity/scale);
 			
-				((dynamic)HolObj1_glow).XPos = 0.484375;
-				((dynamic)HolObj1_glow).YPos = 0.484375;
+				((dynamic)HolObj1_glow).XPos = 0.484375f;
+				((dynamic)HolObj1_glow).YPos = 0.484375f;
 				((dynamic)HolObj1_glow).Intensity = 1;
 				((dynamic)HolObj1_glow).UpdateShape();
 				((dynamic)HolObj1_glow).Render();	
@@ -49,7 +49,7 @@ public partial class SceneScript
 			// before the window ends. With duration 16, at beat 14 the argument is (14 - 16 + 4) /
 			// 4 = 0.5, rising toward 1 at the end.
 			if (intensity/0.4 > (dynamic)duration - 4)
-				((dynamic)Renderer).FadeDown((intensity/0.4 - duration + 4) / 4);			
+				((dynamic)Renderer).FadeDown((float)((intensity/0.4 - (dynamic)duration + 4) / 4));			
 			((dynamic)Renderer).End();
 			
 			((dynamic)Renderer).Present();
@@ -62,33 +62,33 @@ public partial class SceneScript
 	/// </summary>
 	[JSFunction(JSFunctionAttributeEnum.HasThisObject | JSFunctionAttributeEnum.HasEngine)]
 	public static void Spike1(object @this, VsaEngine engine, object startbpm, object duration) {
-		while (((dynamic)Renderer).Running && ((dynamic)Timeline).GetTimeInBpms() < (dynamic)startbpm + duration) { 
+		while (((dynamic)Renderer).Running && ((dynamic)Timeline).GetTimeInBpms() < (dynamic)startbpm + (dynamic)duration) { 
 			// Elapsed beats are used unscaled here; each consumer receives half of the value.
-			var intensity = ((dynamic)Timeline).GetTimeInBpms() - startbpm;
+			var intensity = (float)(((dynamic)Timeline).GetTimeInBpms() - (dynamic)startbpm);
 		
-			((dynamic)Renderer).Begin(Spike1_rt1);
+			((dynamic)Renderer).Begin((dynamic)Spike1_rt1);
 				((dynamic)Renderer).ClearRenderTarget(0,0,0);
-				((dynamic)Spike1_sceneglow).Update(intensity*0.5);
+				((dynamic)Spike1_sceneglow).Update(intensity*0.5f);
 				((dynamic)Spike1_sceneglow).Render();
 			((dynamic)Renderer).End();
 			
-			((dynamic)Renderer).BlurX(Spike1_rt1, Spike1_rt2, Spike1_glow, Spike1_glow2, 3, 0.008, 1.21);
-			((dynamic)Renderer).BlurY(Spike1_rt2, Spike1_rt1, Spike1_glow2, Spike1_glow, 3, 0.008, 1.21);
+			((dynamic)Renderer).BlurX((dynamic)Spike1_rt1, (dynamic)Spike1_rt2, (dynamic)Spike1_glow, (dynamic)Spike1_glow2, 3, 0.008f, 1.21f);
+			((dynamic)Renderer).BlurY((dynamic)Spike1_rt2, (dynamic)Spike1_rt1, (dynamic)Spike1_glow2, (dynamic)Spike1_glow, 3, 0.008f, 1.21f);
 			
 			((dynamic)Renderer).Begin();
 				((dynamic)Renderer).ClearRenderTarget(0, 0, 0);
-				((dynamic)Spike1_scene).Update(intensity*0.5);
+				((dynamic)Spike1_scene).Update(intensity*0.5f);
 				((dynamic)Spike1_scene).Render();
 				
-				((dynamic)Spike1_scene).ActivateCamera(intensity*0.5);
+				((dynamic)Spike1_scene).ActivateCamera(intensity*0.5f);
 				
-				((dynamic)Spike1_ps3).Update(intensity*0.5);
-				((dynamic)Spike1_ps3).Render(intensity*0.5);
-				((dynamic)Spike1_ps4).Update(intensity*0.5);
-				((dynamic)Spike1_ps4).Render(intensity*0.5);
+				((dynamic)Spike1_ps3).Update(intensity*0.5f);
+				((dynamic)Spike1_ps3).Render(intensity*0.5f);
+				((dynamic)Spike1_ps4).Update(intensity*0.5f);
+				((dynamic)Spike1_ps4).Render(intensity*0.5f);
 				
-				((dynamic)Spike1_glow).XPos = 0.484375;
-				((dynamic)Spike1_glow).YPos = 0.484375;
+				((dynamic)Spike1_glow).XPos = 0.484375f;
+				((dynamic)Spike1_glow).YPos = 0.484375f;
 				((dynamic)Spike1_glow).Intensity = 1;
 				((dynamic)Spike1_glow).UpdateShape();
 				((dynamic)Spike1_glow).Render();	

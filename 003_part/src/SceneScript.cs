@@ -10,7 +10,7 @@ using Microsoft.JScript;
 /// script name maps to a field with the same name.
 /// </summary>
 [CompilerGlobalScope]
-public class SceneScript : GlobalScope
+public partial class SceneScript : GlobalScope
 {
 
 	/// <summary>
