@@ -45,17 +45,22 @@ public class GraphicsEngineTests
             Assert.Equal(768, Graphics.Height);
             g.Begin();
             new Sprite(target).Render();
+            var both = new DoubleSprite(target, new GraphicsEngine.Texture("tex.png")) { TextureBlend = DoubleSpriteBlend.Mul };
+            both.UpdateShape();
+            both.Render();
+            Assert.Equal(TextureOperation.Modulate, Graphics.D3D_Device.TextureState[1].ColorOperation);
             g.FadeDown(0.5f);
             g.End();
             g.Present();
         });
-        Assert.Equal(3, draws.Length);
+        Assert.Equal(4, draws.Length);
         Assert.Equal(256, draws[0].Target.Width);
         Assert.Equal(4, draws[0].Texture.Width);
         Assert.Equal(PrimitiveType.TriangleStrip, draws[0].Type);
         Assert.Same(target.GetTexture(), draws[1].Texture);
         Assert.Equal(1024, draws[1].Target.Width);
-        Assert.Equal(Blend.DestinationColor, draws[2].SourceBlend);
+        Assert.Same(target.GetTexture(), draws[2].Texture);
+        Assert.Equal(Blend.DestinationColor, draws[3].SourceBlend);
     }
 
     [Fact]
