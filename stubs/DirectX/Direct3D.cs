@@ -189,7 +189,6 @@ namespace Microsoft.DirectX.Direct3D
         public void SetGammaRamp(int swapChain, bool calibrate, GammaRamp ramp) { Gamma = ramp; }
         public void SetTexture(int stage, BaseTexture texture) { Textures[stage] = texture; }
         public void SetStreamSource(int stream, VertexBuffer buffer, int offset, int stride) { StreamSource = buffer; }
-        public void SetStreamSource(int stream, VertexBuffer buffer, int offset) { StreamSource = buffer; }
         public void SetTransform(TransformType type, Matrix m)
         {
             if (type == TransformType.View) Transform.View = m;
@@ -254,10 +253,6 @@ namespace Microsoft.DirectX.Direct3D
     {
         public byte[] Data;
         public VertexBuffer(Device device, int sizeInBytes, Usage usage, VertexFormats format, Pool pool) { Data = new byte[sizeInBytes]; }
-        public VertexBuffer(Type vertexType, int count, Device device, Usage usage, VertexFormats format, Pool pool)
-        {
-            Data = new byte[Marshal.SizeOf(vertexType) * count];
-        }
         public GraphicsStream Lock(int offset, int size, LockFlags flags) => new GraphicsStream(Data, offset);
         public void Unlock() { }
     }

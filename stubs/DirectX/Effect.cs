@@ -122,16 +122,6 @@ namespace Microsoft.DirectX.Direct3D
             double[] f = Numbers(h);
             return new Vector4(At(f, 0), At(f, 1), At(f, 2), At(f, 3));
         }
-        public Matrix GetValueMatrix(EffectHandle h)
-        {
-            double[] f = Numbers(h);
-            return new Matrix
-            {
-                M11 = At(f, 0), M12 = At(f, 1), M13 = At(f, 2), M14 = At(f, 3), M21 = At(f, 4), M22 = At(f, 5), M23 = At(f, 6), M24 = At(f, 7),
-                M31 = At(f, 8), M32 = At(f, 9), M33 = At(f, 10), M34 = At(f, 11), M41 = At(f, 12), M42 = At(f, 13), M43 = At(f, 14), M44 = At(f, 15)
-            };
-        }
-
         // A value set through a handle the effect does not declare goes nowhere.
         void Set(EffectHandle h, object value) { if (h != null) values[h.Name] = value; }
         public void SetValue(EffectHandle h, float v) => Set(h, new double[] { v });

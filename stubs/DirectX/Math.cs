@@ -8,7 +8,6 @@ namespace Microsoft.DirectX
     {
         public float X, Y, Z;
         public Vector3(float x, float y, float z) { X = x; Y = y; Z = z; }
-        public static Vector3 Empty => new Vector3();
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.X, -a.Y, -a.Z);
@@ -21,25 +20,16 @@ namespace Microsoft.DirectX
         public override string ToString() => $"({X}, {Y}, {Z})";
         public float Length() => (float)Math.Sqrt(LengthSq());
         public float LengthSq() => X * X + Y * Y + Z * Z;
-        public static float Length(Vector3 v) => v.Length();
-        public static float LengthSq(Vector3 v) => v.LengthSq();
         public static float Dot(Vector3 a, Vector3 b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
-        public static Vector3 Add(Vector3 a, Vector3 b) => a + b;
-        public static Vector3 Subtract(Vector3 a, Vector3 b) => a - b;
-        public static Vector3 Scale(Vector3 a, float s) => a * s;
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
         public static Vector3 Normalize(Vector3 v) { v.Normalize(); return v; }
         public void Normalize()
         {
             float l = Length();
             if (l > 0) { X /= l; Y /= l; Z /= l; }
         }
-        public void Scale(float s) { X *= s; Y *= s; Z *= s; }
         public static Vector3 TransformCoordinate(Vector3 v, Matrix m) { v.TransformCoordinate(m); return v; }
-        public static Vector3 TransformNormal(Vector3 v, Matrix m) { v.TransformNormal(m); return v; }
-        public static Vector4 Transform(Vector3 v, Matrix m) => Vector4.Transform(new Vector4(v.X, v.Y, v.Z, 1), m);
         /// <summary>Transforms the point (w = 1) and divides by the resulting w.</summary>
         public void TransformCoordinate(Matrix m)
         {
@@ -65,13 +55,11 @@ namespace Microsoft.DirectX
         public static Vector4 operator *(float s, Vector4 a) => a * s;
         public override string ToString() => $"({X}, {Y}, {Z}, {W})";
         public float Length() => (float)Math.Sqrt(X * X + Y * Y + Z * Z + W * W);
-        public float LengthSq() => X * X + Y * Y + Z * Z + W * W;
         public void Normalize()
         {
             float l = Length();
             if (l > 0) { X /= l; Y /= l; Z /= l; W /= l; }
         }
-        public static Vector4 Normalize(Vector4 v) { v.Normalize(); return v; }
         /// <summary>Row vector times matrix.</summary>
         public static Vector4 Transform(Vector4 v, Matrix m) => new Vector4(
             v.X * m.M11 + v.Y * m.M21 + v.Z * m.M31 + v.W * m.M41,
@@ -86,7 +74,6 @@ namespace Microsoft.DirectX
         public float M11, M12, M13, M14, M21, M22, M23, M24, M31, M32, M33, M34, M41, M42, M43, M44;
 
         public static Matrix Identity => new Matrix { M11 = 1, M22 = 1, M33 = 1, M44 = 1 };
-        public static Matrix Zero => new Matrix();
 
         float this[int r, int c]
         {
@@ -121,7 +108,6 @@ namespace Microsoft.DirectX
             return r;
         }
         public static Matrix operator *(Matrix a, Matrix b) => Multiply(a, b);
-        public void Multiply(Matrix b) { this = Multiply(this, b); }
 
         public static Matrix Translation(float x, float y, float z)
         {
