@@ -65,7 +65,6 @@ namespace Effects {
 			ArrayMaterial.Ambient = Color.White;
 
 			short[] shapeIndices;
-			float[] tv;
 			if (source == SourceObject.Quad) {
 				m_Shape = new Vector3[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) };
 				shapeIndices = new short[] { 0, 2, 1, 1, 2, 3 };

@@ -138,7 +138,6 @@ internal class Module
 			Spectra.Add(Marshal.AllocHGlobal(512 * sizeof(float)));
 		}
 		core->SpectrumEnabled = 0;
-		core->SpectrumCount = 0;
 		return core;
 	}
 
@@ -196,16 +195,17 @@ internal class Module
 		// Magnitudes of the 1024 samples from the play position on, Hann windowed: bin k is
 		// k * SampleRate / 1024 Hz.
 		float[] x = Output(core).Read(1024);
+		for (int n = 0; n < 1024; n++)
+			x[n] *= (float)(0.5 - 0.5 * Math.Cos(2 * Math.PI * n / 1023));
 		float* spectrum;
 		lock (Cores)
 			spectrum = (float*)Spectra[core->Handle];
-		core->SpectrumCount++;
 		for (int k = 0; k < 512; k++)
 		{
 			double re = 0, im = 0;
 			for (int n = 0; n < 1024; n++)
 			{
-				double w = x[n] * (0.5 - 0.5 * Math.Cos(2 * Math.PI * n / 1023));
+				double w = x[n];
 				re += w * Math.Cos(2 * Math.PI * k * n / 1024);
 				im -= w * Math.Sin(2 * Math.PI * k * n / 1024);
 			}
@@ -222,13 +222,11 @@ internal class Module
 }
 
 /// <summary>
-/// The 12-byte core MusicPlayer allocates: which output plays it, whether the spectrum is on, and
-/// how many spectra it has given.
+/// The 12-byte core MusicPlayer allocates: which output plays it and whether the spectrum is on.
 /// </summary>
-[StructLayout(LayoutKind.Sequential)]
+[StructLayout(LayoutKind.Sequential, Size = 12)]
 internal struct SoundCore
 {
 	public int Handle;
 	public int SpectrumEnabled;
-	public int SpectrumCount;
 }
