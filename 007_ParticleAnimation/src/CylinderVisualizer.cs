@@ -60,10 +60,7 @@ namespace ParticleAnimation {
                     indices[k + 5] = (short)(b + 1);
                 }
             }
-            m_ib = new Microsoft.DirectX.Direct3D.IndexBuffer (Graphics.D3D_Device, Math.Max (indices.Length * 2, 2), Usage.WriteOnly, Pool.Default, true);
-            GraphicsStream s = m_ib.Lock (0, indices.Length * 2, 0);
-            s.Write (indices);
-            m_ib.Unlock ();
+            m_ib = IndexBuffers.Create (indices);
         }
 
         public void Update (ParticleSystem parent, float time) {

@@ -93,10 +93,7 @@ namespace ParticleAnimation
 					indices[k + 5] = (short)(a + 3);
 				}
 			}
-			m_ib = new IndexBuffer(Graphics.D3D_Device, indices.Length * 2, Usage.WriteOnly, Pool.Default, true);
-			GraphicsStream s = m_ib.Lock(0, indices.Length * 2, 0);
-			s.Write(indices);
-			m_ib.Unlock();
+			m_ib = IndexBuffers.Create(indices);
 		}
 
 		public void Update(ParticleSystem parent, float time)
@@ -362,10 +359,7 @@ namespace ParticleAnimation
 				indices[i * 6 + 4] = (short)(i * 4 + 1);
 				indices[i * 6 + 5] = (short)(i * 4 + 3);
 			}
-			m_ib = new IndexBuffer(Graphics.D3D_Device, indices.Length * 2, Usage.WriteOnly, Pool.Default, true);
-			GraphicsStream s = m_ib.Lock(0, indices.Length * 2, 0);
-			s.Write(indices);
-			m_ib.Unlock();
+			m_ib = IndexBuffers.Create(indices);
 		}
 
 		public void Update(ParticleSystem parent, float time)
@@ -736,6 +730,21 @@ namespace ParticleAnimation
 		public float GetOffset()
 		{
 			return Offset;
+		}
+	}
+
+	/// <summary>
+	/// The visualizers' index buffers, written once when they are made.
+	/// </summary>
+	static class IndexBuffers
+	{
+		internal static IndexBuffer Create(short[] indices)
+		{
+			IndexBuffer ib = new IndexBuffer(Graphics.D3D_Device, Math.Max(indices.Length * 2, 2), Usage.WriteOnly, Pool.Default, true);
+			GraphicsStream s = ib.Lock(0, indices.Length * 2, 0);
+			s.Write(indices);
+			ib.Unlock();
+			return ib;
 		}
 	}
 
