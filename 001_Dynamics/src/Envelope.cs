@@ -58,14 +58,14 @@ namespace Dynamics
 					if (i==1)
 						Gn = 0;
 					else
-						Gn = 0.5F*(next.Value-((EnvKey)m_Keys.GetByIndex(i-1)).Value)/(next.Time-((EnvKey)m_Keys.GetByIndex(i-1)).Time);
+						Gn = 0.5F*(next.Value-((EnvKey)m_Keys.GetByIndex(i-2)).Value)/(next.Time-((EnvKey)m_Keys.GetByIndex(i-2)).Time)*(next.Time-prev.Time);
 
 					//tanget
 					float Gn1;
 					if (i==m_Keys.Count-1)
 						Gn1 = 0;
 					else
-						Gn1 = 0.5F*(((EnvKey)m_Keys.GetByIndex(i+1)).Value-prev.Value)/(((EnvKey)m_Keys.GetByIndex(i+1)).Time-prev.Time);
+						Gn1 = 0.5F*(((EnvKey)m_Keys.GetByIndex(i+1)).Value-prev.Value)/(((EnvKey)m_Keys.GetByIndex(i+1)).Time-prev.Time)*(next.Time-prev.Time);
 
 					//interpolated value
 					return ((prev.Value*h00 + next.Value*h10 + Gn*h01 + Gn1*h11));
