@@ -31,9 +31,8 @@ namespace FileSystem
 
                 try
                 {
-                    // Stops one byte short of the length; a read that keeps returning zero would
-                    // never advance.
-                    while (t < (fs.Length - 1))
+                    // Reads up to the length, and stops early if a read returns nothing.
+                    while (t < fs.Length && b > 0)
                     {
                         int bytesToRead = 640;
                         if (fs.Length - t < bytesToRead)
@@ -90,8 +89,8 @@ namespace FileSystem
             {
                 ResourceIdentifier = ResourceIdentifier.Replace("\\", "/");
                 // Keys are lowercased entry names with forward slashes, so lookups ignore case and
-                // accept backslash paths; an unknown name yields a null table value.
-                OpenStream = new MemoryStream((byte[])files[ResourceIdentifier.ToLower()]);
+                // accept backslash paths; an unknown name returns null, as in file mode.
+                OpenStream = files[ResourceIdentifier.ToLower()] == null ? null : new MemoryStream((byte[])files[ResourceIdentifier.ToLower()]);
                 return OpenStream;
             }
 
@@ -101,7 +100,7 @@ namespace FileSystem
 			// null is returned.
 			try
             {
-                s = new FileStream(ResourceIdentifier, FileMode.Open);
+                s = new FileStream(ResourceIdentifier, FileMode.Open, FileAccess.Read);
 			}
 			catch( 
 	            	Exception ex)
@@ -112,7 +111,7 @@ namespace FileSystem
                     sb.Append(ContentDir).Append(ResourceIdentifier);
 					s = new FileStream( 
 		                sb.ToString(),
-		                FileMode.Open);					
+		                FileMode.Open, FileAccess.Read);					
 				}
 	            catch (Exception x)
                 {
