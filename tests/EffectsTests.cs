@@ -75,12 +75,25 @@ public class EffectsTests
         twirl.Strength = 2;
         grid.Update();
         verts = Verts<CustomVertex.TransformedColoredTextured>(grid);
-        // The centre is sampled between the four vertices about (xPos, yPos): here (0.05, 0.05).
+        // The centre (xPos, yPos) is the middle vertex, which stays where it is.
+        Assert.Equal(0f, verts[5 * 11 + 5].Tu, 4);
+        Assert.Equal(0f, verts[5 * 11 + 5].Tv, 4);
         var near = verts[5 * 11 + 6];
-        Assert.Equal(0.0707f, (float)Math.Sqrt((near.Tu - 0.05f) * (near.Tu - 0.05f) + (near.Tv - 0.05f) * (near.Tv - 0.05f)), 4);
+        Assert.Equal(0.1f, (float)Math.Sqrt(near.Tu * near.Tu + near.Tv * near.Tv), 4);
         Assert.NotEqual(0f, near.Tv, 2);
         Assert.Equal(-0.5f, verts[0].Tu, 4);
-        Assert.Single(Screen.Draws(() => grid.Render()));
+        grid.BlendMode = SpriteBlend.Alpha;
+        Assert.Equal(Blend.InvSourceAlpha, Assert.Single(Screen.Draws(() => grid.Render())).DestinationBlend);
+    }
+
+    [Fact]
+    public void SpherizeKeepsAVertexOnTheCentreFinite()
+    {
+        Graphics g = Screen.Graphics;
+        var grid = new DisplacementGrid(10, 10, new GraphicsEngine.Texture("tex.png"));
+        grid.Spherize();
+        var verts = Verts<CustomVertex.TransformedColoredTextured>(grid);
+        Assert.All(verts, v => Assert.False(float.IsNaN(v.X) || float.IsInfinity(v.X) || float.IsNaN(v.Y) || float.IsInfinity(v.Y)));
     }
 
     [Fact]

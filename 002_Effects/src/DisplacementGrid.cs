@@ -187,10 +187,11 @@ namespace Effects
 
 				for (int x = 0; x < m_xCount; x++)
 				{
-					// Normalised distance from the grid centre, about 1 at the corners. The centre
-					// vertex has d of zero, which makes the divisions below produce non-finite
-					// values.
+					// Normalised distance from the grid centre, about 1 at the corners. A vertex on
+					// the centre has no direction to move in and stays where it is.
 					float d = (float)Math.Sqrt((x - 0.5 * m_xCount) * (x - 0.5 * m_xCount) + dmy) / maxd;
+					if (d == 0)
+						continue;
 					float a = (1.0f - d) * 3.1415f / 2f;
 					float m = (float)(n * Math.Cos(a) / (n + Math.Sin(a))) - d;
 
@@ -226,7 +227,7 @@ namespace Effects
 				else if (BlendMode == SpriteBlend.Alpha)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.SourceAlpha;
-					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
+					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
 				}
 				else if (BlendMode == SpriteBlend.InvertMul)
 				{

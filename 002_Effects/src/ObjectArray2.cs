@@ -176,9 +176,9 @@ namespace Effects {
 					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.SourceColor;
 				}
 				else if (BlendMode == SpriteBlend.Alpha) {
-					// Writes the source scaled by its own alpha and discards the destination.
+					// Blends the source over the destination by its own alpha.
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.SourceAlpha;
-					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
+					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
 				}
 				else if (BlendMode == SpriteBlend.InvertMul) {
 					// Writes source × (1 − destination), which darkens where the screen is already

@@ -25,17 +25,17 @@ namespace Effects
             // Samples the four vertices around the centre and blends them bilinearly, so the twirl
             // turns about where the centre sits after earlier displacements; with xPos or yPos at
             // 1.0 the +1 neighbours fall outside the grid.
-            float dx1 = verts[(int)(yPos * yCount) * xCount + (int)(xPos * xCount)].Tu;
-            float dy1 = verts[(int)(yPos * yCount) * xCount + (int)(xPos * xCount)].Tv;
-            float dx2 = verts[(int)(yPos * yCount) * xCount + (int)(xPos * xCount) + 1].Tu;
-            float dy2 = verts[(int)(yPos * yCount) * xCount + (int)(xPos * xCount) + 1].Tv;
-            float dx3 = verts[(((int)(yPos * yCount)) + 1) * xCount + (int)(xPos * xCount)].Tu;
-            float dy3 = verts[(((int)(yPos * yCount)) + 1) * xCount + (int)(xPos * xCount)].Tv;
-            float dx4 = verts[(((int)(yPos * yCount)) + 1) * xCount + (int)(xPos * xCount) + 1].Tu;
-            float dy4 = verts[(((int)(yPos * yCount)) + 1) * xCount + (int)(xPos * xCount) + 1].Tv;
-            // Fractional cell offsets; xPos 0.5 with xCount 11 gives 5.5, so localx is 0.5.
-            float localx = (xPos * xCount) - (int)(xPos * xCount);
-            float localy = (yPos * yCount) - (int)(yPos * yCount);
+            float dx1 = verts[(int)(yPos * (yCount - 1)) * xCount + (int)(xPos * (xCount - 1))].Tu;
+            float dy1 = verts[(int)(yPos * (yCount - 1)) * xCount + (int)(xPos * (xCount - 1))].Tv;
+            float dx2 = verts[(int)(yPos * (yCount - 1)) * xCount + (int)(xPos * (xCount - 1)) + 1].Tu;
+            float dy2 = verts[(int)(yPos * (yCount - 1)) * xCount + (int)(xPos * (xCount - 1)) + 1].Tv;
+            float dx3 = verts[(((int)(yPos * (yCount - 1))) + 1) * xCount + (int)(xPos * (xCount - 1))].Tu;
+            float dy3 = verts[(((int)(yPos * (yCount - 1))) + 1) * xCount + (int)(xPos * (xCount - 1))].Tv;
+            float dx4 = verts[(((int)(yPos * (yCount - 1))) + 1) * xCount + (int)(xPos * (xCount - 1)) + 1].Tu;
+            float dy4 = verts[(((int)(yPos * (yCount - 1))) + 1) * xCount + (int)(xPos * (xCount - 1)) + 1].Tv;
+            // Fractional cell offsets; xPos 0.25 with xCount 11 gives 2.5, so localx is 0.5.
+            float localx = (xPos * (xCount - 1)) - (int)(xPos * (xCount - 1));
+            float localy = (yPos * (yCount - 1)) - (int)(yPos * (yCount - 1));
             float xx = (1 - localx) * dx1 + localx * dx2;
             float xy = (1 - localx) * dy1 + localx * dy2;
             float yx = (1 - localx) * dx3 + localx * dx4;
