@@ -44,8 +44,8 @@ public class GraphicsEngineTests
             Assert.Equal(1024, Graphics.Width);
             Assert.Equal(768, Graphics.Height);
             g.Begin();
-            new Sprite(target).Render();
-            var both = new DoubleSprite(target, new GraphicsEngine.Texture("tex.png")) { TextureBlend = DoubleSpriteBlend.Mul };
+            new Sprite(target) { BlendMode = SpriteBlend.Alpha }.Render();
+            var both = new DoubleSprite(target, new GraphicsEngine.Texture("tex.png")) { TextureBlend = DoubleSpriteBlend.Mul, BlendMode = SpriteBlend.Alpha };
             both.UpdateShape();
             both.Render();
             Assert.Equal(TextureOperation.Modulate, Graphics.D3D_Device.TextureState[1].ColorOperation);
@@ -60,6 +60,9 @@ public class GraphicsEngineTests
         Assert.Same(target.GetTexture(), draws[1].Texture);
         Assert.Equal(1024, draws[1].Target.Width);
         Assert.Same(target.GetTexture(), draws[2].Texture);
+        // Alpha blending lets the background show through.
+        Assert.Equal(Blend.InvSourceAlpha, draws[1].DestinationBlend);
+        Assert.Equal(Blend.InvSourceAlpha, draws[2].DestinationBlend);
         Assert.Equal(Blend.DestinationColor, draws[3].SourceBlend);
     }
 

@@ -29,13 +29,23 @@ public class ProgramTests
         window.Invoke((Action)(() => onKeyDown.Invoke(window, new object[] { new KeyEventArgs(Keys.Escape) })));
     }
 
-    [Fact]
-    public void ProgramStartsLoadsDrawsTheFirstPartAndEndsOnAKeyPress()
+    static void CloseWindow()
+    {
+        var graphics = (GraphicsEngine.Graphics)SceneScript.Renderer;
+        var window = (Form)typeof(GraphicsEngine.Graphics).GetField("m_Window", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(graphics);
+        window.Invoke((Action)window.Close);
+    }
+
+    static void ReadRunning() =>
+        AppDomain.CurrentDomain.SetData("running", ((GraphicsEngine.Graphics)SceneScript.Renderer).Running);
+
+    /// <summary>Starts the program, waits for 20 frames, then ends it with the given action.</summary>
+    static AppDomain RunUntil(CrossAppDomainDelegate end, out StringWriter output)
     {
         string cwd = Environment.CurrentDirectory;
         Environment.CurrentDirectory = Folder;
         AppDomain domain = AppDomain.CreateDomain("part", null, new AppDomainSetup { ApplicationBase = Folder });
-        var output = new StringWriter();
+        output = new StringWriter();
         domain.SetData("out", output);
         domain.DoCallBack(CaptureConsole);
         var program = new Thread(() => domain.ExecuteAssembly(Path.Combine(Folder, "part.exe")));
@@ -50,13 +60,30 @@ public class ProgramTests
                 presents = (int)domain.GetData("presents");
             }
             Assert.True(presents >= 20, $"{presents} frames presented; output: {output}");
-            domain.DoCallBack(PressKey);
-            Assert.True(program.Join(30000), "the program did not end after the key press");
-            Assert.Equal("", output.ToString());
+            domain.DoCallBack(end);
+            Assert.True(program.Join(30000), "the program did not end");
+            return domain;
         }
         finally
         {
             Environment.CurrentDirectory = cwd;
         }
+    }
+
+    [Fact]
+    public void ProgramStartsLoadsDrawsTheFirstPartAndEndsOnAKeyPress()
+    {
+        RunUntil(PressKey, out StringWriter output);
+        Assert.Equal("", output.ToString());
+    }
+
+    [Fact]
+    public void ClosingTheWindowStopsTheRunAndReleasesTheDevice()
+    {
+        AppDomain domain = RunUntil(CloseWindow, out _);
+        domain.DoCallBack(ReadRunning);
+        Assert.False((bool)domain.GetData("running"));
+        domain.DoCallBack(ReadPresents);
+        Assert.Equal(-1, (int)domain.GetData("presents"));
     }
 }

@@ -118,7 +118,7 @@ namespace GraphicsEngine
 				else if (BlendMode == SpriteBlend.Alpha)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.SourceAlpha;
-					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
+					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
 				}
 				else if (BlendMode == SpriteBlend.InvertMul)
 				{

@@ -625,6 +625,8 @@ namespace GraphicsEngine
             try
             {
                 Application.Run(m_Window);
+                // A window closed by the user ends the run the same way.
+                throw new System.Exception("Window closed");
             }
             catch (System.Exception)
             {
@@ -658,6 +660,7 @@ namespace GraphicsEngine
             m_Thread.Join();
             m_UpdateThread.Abort();
             m_UpdateThread.Join();
+            m_UpdateTimer.Stop();
         }
 
         private void UpdateThreadFunction()

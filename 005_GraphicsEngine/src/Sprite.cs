@@ -72,9 +72,8 @@ namespace GraphicsEngine
 				else if(BlendMode == SpriteBlend.Alpha)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.SourceAlpha;
-					// The destination factor is zero, so the background does not show through. The
-					// result is the sprite colour scaled by its own alpha.
-					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
+					// The background shows through by one minus the sprite's alpha.
+					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
 				}
 				else if(BlendMode == SpriteBlend.InvertMul)
 				{
