@@ -89,12 +89,13 @@ static class SceneText
 
     public static readonly string Sample =
         "int Content = 1;\nint FirstFrame = 0;\nint LastFrame = 59;\nint FramesPerSecond = 30;\n" +
-        "int NodeCount = 3;\nint ObjectCount = 1;\nint LightCount = 1;\nint TextureCount = 1;\nint FogType = 0;\n" +
+        "int NodeCount = 4;\nint ObjectCount = 1;\nint LightCount = 1;\nint TextureCount = 1;\nint FogType = 0;\n" +
         "string tex0_name = \"tex.png\";\ntexture tex0;\nfloat4x4 EnvMapTextureTransform;\nfloat4x4 IdentityTextureTransform;\n" +
         // The parent moves along x from 0 to 10 and turns a quarter about y in one second.
         Node(0, 0x10000001, 0, Keys(0, 0, 10, 1), null, null, Keys(0, 0, (float)System.Math.PI / 2, 1)) +
         Node(1, 0x10000002, 0x10000001, Keys(1, 0)) +
         Node(2, 0x10000003, 0, null, null, Keys(-5, 0)) +
+        Node(3, 0x10000004, 0, null, null, null, null, Keys((float)System.Math.PI / 2, 0)) +
         Constant("AmbientColor", "3", "{0.2, 0.2, 0.2, 1}") + Constant("AmbientIntensity", "1", "1") +
         "string Obj0_XFile = \"model.x\";\nint Obj0_Passes = 1;\nint Obj0_Pass0_Number = 0;\nint Obj0_Pass0_AttributeID = 0;\n" +
         "int Obj0_NodeID = 0x10000002;\nint Obj0_ParentID = 0;\nfloat4x4 Obj0_Transform;\n" +

@@ -89,5 +89,39 @@ public class ParticleAnimationTests
         }
         cluster.CurrentParticleCount = 0;
         Assert.Empty(Screen.Draws(() => new ParticleSystem(Node(0x10000001), cluster, new EulerIntegrator(), visualizers[0], 1, false).Render(0)));
+        // A tube needs three live particles; with fewer it draws nothing.
+        cluster.CurrentParticleCount = 1;
+        Assert.Empty(Screen.Draws(() => new ParticleSystem(Node(0x10000001), cluster, new EulerIntegrator(), visualizers[2], 1, false).Render(0)));
+    }
+
+    [Fact]
+    public void LineAndStiffnessFollowTheNodesLocalYAxis()
+    {
+        // Node 0x10000004 is pitched a quarter turn, so its local Y axis points along world +Z.
+        Cluster cluster = Cluster.Line(Node(0x10000004), 1, 2);
+        Assert.Equal(0.5f, cluster.Particles[1].Position.Z, 4);
+        new StiffnessAffector(Node(0x10000004), 1).Update(cluster, 0.02f, 0);
+        Assert.Equal(0f, cluster.Particles[1].Force.Length(), 4);
+    }
+
+    [Fact]
+    public void EmitterKeepsFractionalSpawnsAndRetiresEachExpiredParticle()
+    {
+        var emitter = new Emitter(10, 2, 10, 0);
+        var system = new ParticleSystem(Node(0x10000001), emitter, new EulerIntegrator(), new SpriteVisualizer(emitter, new GraphicsEngine.Texture("tex.png"), 0.1f, false), 1, false);
+        for (int frame = 0; frame < 4; frame++)
+            emitter.Update(system, 0.75f, 0);
+        // 1.5 spawns a frame for four frames; the slots that started dead are all retired.
+        Assert.Equal(6, emitter.CurrentParticleCount);
+        Assert.Equal(10, emitter.Particles.Distinct().Count());
+        Assert.All(emitter.Particles.Take(6), p => Assert.True(p.Alive && p.Energy > 0));
+    }
+
+    [Fact]
+    public void FlockingLeavesCoincidentParticlesFinite()
+    {
+        var cluster = new Cluster(2);
+        new FlockingAffector(2, 0.001f, 0.5f).Update(cluster, 0.02f, 0);
+        Assert.Equal(0f, cluster.Particles[0].Force.Length());
     }
 }

@@ -64,6 +64,10 @@ namespace ParticleAnimation {
         }
 
         public void Update (ParticleSystem parent, float time) {
+            // The tube needs three live particles: a tangent spans two links.
+            if (m_Cluster.CurrentParticleCount < 3) {
+                return;
+            }
             Matrix transform = parent.SystemNode.GetWorldTransform (time);
             // The node's X axis seeds the ring orientation so the tube doesn't twist randomly.
             Vector3 up = new Vector3 (transform.M11, transform.M21, transform.M31);
@@ -117,7 +121,7 @@ namespace ParticleAnimation {
         }
 
         public void RenderParticles (ParticleSystem parent, float time) {
-            if (m_Cluster.CurrentParticleCount <= 0) {
+            if (m_Cluster.CurrentParticleCount < 3) {
                 return;
             }
 

@@ -249,7 +249,7 @@ namespace ParticleAnimation
 				else if (BlendMode == SpriteBlend.Alpha)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.SourceAlpha;
-					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
+					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
 
 				}
 				//invert multiply
@@ -536,7 +536,7 @@ namespace ParticleAnimation
 				else if (BlendMode == SpriteBlend.Alpha)
 				{
 					Graphics.D3D_Device.RenderState.SourceBlend = Blend.SourceAlpha;
-					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.Zero;
+					Graphics.D3D_Device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
 
 				}
 				//invert multiply

@@ -127,7 +127,7 @@ namespace ParticleAnimation {
             Cluster cluster = new Cluster (count);
             Microsoft.DirectX.Vector3 center = node.GetPosition (0);
             Microsoft.DirectX.Matrix transform = node.GetWorldTransform (0);
-            Microsoft.DirectX.Vector3 dir = new Microsoft.DirectX.Vector3( transform.M12, transform.M22, transform.M32);
+            Microsoft.DirectX.Vector3 dir = new Microsoft.DirectX.Vector3( transform.M21, transform.M22, transform.M23);
 
             for (int i = 0; i < count; i++) {
                 // The last particle sits at (count−1)/count of the length, not at the full length.

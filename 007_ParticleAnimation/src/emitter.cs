@@ -35,13 +35,13 @@ namespace ParticleAnimation {
             
             Microsoft.DirectX.Matrix transform = parent.SystemNode.GetWorldTransform( time );
             // Fractional spawns carry over. For example rate 10 with dt 0.05 gives 0, and the time
-            // accumulates until it reaches 0.1.
+            // accumulates until it reaches 0.1; rate 30 with dt 0.05 gives 1 and keeps half a spawn.
             int newparticles = (int) (SpawnRate * (dt + m_TimeAccumulation) );
             if (newparticles == 0) {
                 m_TimeAccumulation += dt;
             }
             else {
-                m_TimeAccumulation = 0;
+                m_TimeAccumulation += dt - newparticles / SpawnRate;
             }
             for (int i = 0; i <= LastParticle; i++) {
                 Particles[i].Energy -= dt;
@@ -53,11 +53,15 @@ namespace ParticleAnimation {
                     }
                     else {
                         //swap to the end
+                        Particle expired = Particles[i];
                         Particles[i] = Particles[LastParticle];
+                        Particles[LastParticle] = expired;
                         Particles[LastParticle].Alive = false;
 
                         LastParticle--;
                         CurrentParticleCount--;
+                        // The particle swapped in has not been aged yet this frame.
+                        i--;
                     }
                 }
             }

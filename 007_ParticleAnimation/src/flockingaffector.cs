@@ -30,8 +30,10 @@ namespace ParticleAnimation {
                         Vector3 y = cluster.Particles[i + k].Position;
                         Vector3 d = x - y;
                         float length = d.Length ();
+                        // Coincident particles have no direction between them and get no force.
+                        if (length == 0)
+                            continue;
                         // Positive when closer than equilibrium, so the pair is pushed apart.
-                        // Coincident particles divide by zero.
                         d *= ((m_Equilibrium - length) * Agility / length);
                         // Equal and opposite forces keep the group's total force unchanged.
                         cluster.Particles[i + j].Force += d;

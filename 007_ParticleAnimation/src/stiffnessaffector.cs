@@ -22,7 +22,7 @@ namespace ParticleAnimation {
         public void Update (Cluster cluster, float dt, float time) {
             Matrix transform = m_Node.GetWorldTransform (time);
             // The first link is compared against the node's local Y axis.
-            Vector3 dir0 = new Vector3 (transform.M12, transform.M22, transform.M32);
+            Vector3 dir0 = new Vector3 (transform.M21, transform.M22, transform.M23);
             dir0.Normalize ();
             // Starts at 1 because particle 0 has no previous link. Particle 0 gets no force.
             for (int i = 1; i < cluster.CurrentParticleCount; i++) {
