@@ -39,4 +39,20 @@ public class ScenePlayerTests
         scene.Render();
         Assert.Single(device.Draws);
     }
+
+    [Fact]
+    public void ObjectScalesAlongItsOwnAxesAndBanksAsRoll()
+    {
+        string[] names = { "PosX", "PosY", "PosZ", "Heading", "Bank", "Pitch", "ScaleX", "ScaleY", "ScaleZ" };
+        float[] values = { 1, 2, 3, 0.3f, 0.1f, 0.2f, 2, 1, 1 };
+        var text = new System.Text.StringBuilder();
+        for (int c = 0; c < 9; c++)
+            text.Append($"int Obj7_{names[c]}_KeyCount = 1;\nfloat Obj7_{names[c]}_Env[] = {{{values[c]}, 0, 1, 0, 0, 0, 0, 0, 0}};\n");
+        var device = new Device(0, DeviceType.Hardware, System.IntPtr.Zero, 0, new PresentParameters { BackBufferWidth = 64, BackBufferHeight = 48 });
+        var effect = Effect.FromStream(device, new System.IO.MemoryStream(System.Text.Encoding.ASCII.GetBytes(text.ToString())), null, 0, new EffectPool());
+        Matrix world = new ScenePlayer.ObjectController(effect, 7).Evaluate(0);
+        Matrix expected = Matrix.Scaling(2, 1, 1) * Matrix.RotationYawPitchRoll(0.3f, 0.2f, 0.1f) * Matrix.Translation(1, 2, 3);
+        Vector3 corner = new Vector3(1, 1, 1);
+        Assert.Equal(0f, (Vector3.TransformCoordinate(corner, world) - Vector3.TransformCoordinate(corner, expected)).Length(), 4);
+    }
 }

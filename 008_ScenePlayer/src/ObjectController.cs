@@ -62,8 +62,8 @@ namespace ScenePlayer
 			numKeys = GetInt("Heading_KeyCount");
 			envKeyData = new float[numKeys*9];
 			envKeyData = GetFloatArray("Heading_Env", numKeys*9);
-			// Heading, Bank and Pitch go into slots 3-5. Evaluate passes them in that order as
-			// yaw, pitch, roll.
+			// Heading, Bank and Pitch go into slots 3-5. Evaluate passes heading as yaw, pitch as
+			// pitch and bank as roll.
 			m_Envelopes[3] = new Envelope(numKeys, envKeyData);
 
 			numKeys = GetInt("Bank_KeyCount");
@@ -102,8 +102,8 @@ namespace ScenePlayer
 			
 			Matrix rotation = Matrix.RotationYawPitchRoll(
 				m_Envelopes[3].Evaluate(time),
-				m_Envelopes[4].Evaluate(time),
-				m_Envelopes[5].Evaluate(time)
+				m_Envelopes[5].Evaluate(time),
+				m_Envelopes[4].Evaluate(time)
 			);
 			
 			Matrix scale = Matrix.Scaling(
@@ -112,9 +112,9 @@ namespace ScenePlayer
 				m_Envelopes[8].Evaluate(time)
 			);
 
-			// The order here is rotation, then scale, then translation, unlike Node, which scales
-			// before rotating. With non-uniform scale the two orders give different results.
-			return rotation * scale * translation;
+			// Scale, then rotation, then translation, as in Node, so the scale is along the
+			// object's own axes.
+			return scale * rotation * translation;
 		}
 	}
 }
