@@ -103,13 +103,13 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
             else if (stage == 5)
                 RenderLogo(0.4, 1.0, 0.8, 1, engine);
 
-            // Compares time against duration alone, without adding startbpm.
-            if (greaterThan.EvaluateRelational(time, minus.EvaluateNumericBinary(duration, 4)) > 0)
+            // Beats into the part, time − startbpm, are compared against duration.
+            if (greaterThan.EvaluateRelational(minus.EvaluateNumericBinary(time, startbpm), minus.EvaluateNumericBinary(duration, 4)) > 0)
             {
-                // The fade is (time − duration + 4) / 4. It runs from 0 to 1 over the last 4
-                // beats; for example, time = duration − 2 gives 0.5.
+                // The fade is (time − startbpm − duration + 4) / 4. It runs from 0 to 1 over the
+                // last 4 beats; for example, 2 beats before the end gives 0.5.
                 CallLateMethod(Renderer, "FadeDown", engine,
-                    divide.EvaluateNumericBinary(plus.EvaluatePlus(minus.EvaluateNumericBinary(time, duration), 4), 4.0));
+                    divide.EvaluateNumericBinary(plus.EvaluatePlus(minus.EvaluateNumericBinary(minus.EvaluateNumericBinary(time, startbpm), duration), 4), 4.0));
             }
 
             // End must follow every Begin before Present, including frames where no logo is drawn.
