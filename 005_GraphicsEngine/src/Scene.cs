@@ -42,12 +42,14 @@ namespace GraphicsEngine
 					if(content != 1)
 					{
 						Console.WriteLine("This is not a fx-file with a scene.");
+						fx.Dispose();
 						return;
 					}
 				}
 				else
 				{
 					Console.WriteLine("This is not a fx-file with a scene.");
+					fx.Dispose();
 					return;
 				}
 			}
