@@ -90,7 +90,8 @@ namespace FileSystem
                 ResourceIdentifier = ResourceIdentifier.Replace("\\", "/");
                 // Keys are lowercased entry names with forward slashes, so lookups ignore case and
                 // accept backslash paths; an unknown name returns null, as in file mode.
-                OpenStream = files[ResourceIdentifier.ToLower()] == null ? null : new MemoryStream((byte[])files[ResourceIdentifier.ToLower()]);
+                byte[] entry = (byte[])files[ResourceIdentifier.ToLower()];
+                OpenStream = entry == null ? null : new MemoryStream(entry);
                 return OpenStream;
             }
 
