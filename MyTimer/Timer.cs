@@ -6,22 +6,22 @@ using MyTimer;
 
 internal class Module{
 	[DllImportAttribute("Kernel32.dll", EntryPoint = "QueryPerformanceFrequency")]
-	public static extern unsafe int QueryPerformanceFrequency (_LARGE_INTEGER *p0);
+	public static extern unsafe int QueryPerformanceFrequency (_LARGE_INTEGER *frequency);
 
 	[DllImportAttribute("winmm.dll", EntryPoint = "timeGetTime")]
 	public static extern uint timeGetTime ();
 
 	[DllImportAttribute("Kernel32.dll", EntryPoint = "QueryPerformanceCounter")]
-	public static extern unsafe int QueryPerformanceCounter (_LARGE_INTEGER *p0);
+	public static extern unsafe int QueryPerformanceCounter (_LARGE_INTEGER *count);
 
 	[DllImportAttribute("MSVCR120.dll", EntryPoint = "??2@YAPAXI@Z")]
-	public static extern unsafe void * @new (uint p0);
+	public static extern unsafe void * @new (uint size);
 
 	[DllImportAttribute("MSVCR120.dll", EntryPoint = "??3@YAXPAX@Z")]
-	public static extern unsafe void delete (void * p0);
+	public static extern unsafe void delete (void * memory);
 
 	[DllImportAttribute("MSVCR120.dll", EntryPoint = "memset")]
-	public static extern unsafe int Memset (void * p0, uint p1, void * p2);
+	public static extern unsafe int Memset (void * destination, uint value, void * count);
 
 	/// <summary>
 	/// Fills a 56-byte block: counts per second at 0, seconds per count at 8, high-resolution flag
@@ -123,7 +123,7 @@ internal class Module{
 	/// <summary>
 	/// Elapsed seconds: (now while running, else stop) minus start, times seconds per count.
 	/// </summary>
-	public static unsafe double b (TimerImp *timer){
+	public static unsafe double GetTime (TimerImp *timer){
 		if (*(byte *)((nint)timer + 16) != 0){
 			_LARGE_INTEGER now;
 			if (*(byte *)((nint)timer + 48) != 0){
@@ -194,7 +194,7 @@ using Module = global::Module;
 		}
 
 		public unsafe float getTime(){
-			return (float)(Module.b (m_Timer));
+			return (float)(Module.GetTime (m_Timer));
 		}
 
 		public unsafe bool isRunning(){
