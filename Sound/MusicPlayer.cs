@@ -20,32 +20,32 @@ namespace Sound
 
 		public unsafe MusicPlayer(string filename)
 		{
-			int num = 0;
+			int i = 0;
 			// Buffer is Length + 1 bytes so the copy loop and the terminating zero both fit; "abc"
 			// takes 4 bytes, with index 3 set to 0.
-			sbyte* ptr = (sbyte*)Module.@new((uint)filename.Length + 1u);
-			while (num < filename.Length)
+			sbyte* name = (sbyte*)Module.@new((uint)filename.Length + 1u);
+			while (i < filename.Length)
 			{
 				// Each UTF-16 char is cast to one signed byte, so only characters below 128 keep
 				// their value; others are truncated.
-				ptr[num] = (sbyte)filename[num];
-				num++;
+				name[i] = (sbyte)filename[i];
+				i++;
 			}
-			ptr[num] = 0;
-			SoundCore* ptr2 = null;
+			name[i] = 0;
+			SoundCore* core = null;
 			try
 			{
-				// ptr2 holds the 12-byte block until ConstructSoundCore returns, so the finally
+				// core holds the 12-byte block until ConstructSoundCore returns, so the finally
 				// block frees it if construction throws.
-				SoundCore* ptr5 = (ptr2 = (SoundCore*)Module.@new(12u));
+				core = (SoundCore*)Module.@new(12u);
 				// If allocation returned null, m_Sound stays null and every later Module call
 				// receives a null core.
-				if (ptr5 != null)
+				if (core != null)
 				{
-					this.m_Sound = Module.ConstructSoundCore(ptr5, ptr);
+					this.m_Sound = Module.ConstructSoundCore(core, name);
 					// Cleared after success so the finally block does not delete the constructed
 					// core now owned by m_Sound.
-					ptr2 = null;
+					core = null;
 				}
 				else
 				{
@@ -54,11 +54,10 @@ namespace Sound
 			}
 			finally
 			{
-				Module.delete((void*)ptr2);
+				Module.delete(core);
 			}
-			float[] array;
-			this.Spectrum = (array = new float[512]);
-			array.Initialize();
+			this.Spectrum = new float[512];
+			this.Spectrum.Initialize();
 		}
 
 		public unsafe void Start()
@@ -92,13 +91,12 @@ namespace Sound
 		/// </summary>
 		public unsafe void UpdateSpectrum()
 		{
-			float* ptr = Module.GetSpectrum(this.m_Sound);
-			int num;
-			if (ptr != null)
+			float* spectrum = Module.GetSpectrum(this.m_Sound);
+			if (spectrum != null)
 			{
-				for (num = 0; num < 512; num++)
+				for (int i = 0; i < 512; i++)
 				{
-					this.Spectrum[num] = ptr[num];
+					this.Spectrum[i] = spectrum[i];
 				}
 			}
 		}
@@ -142,15 +140,15 @@ internal class Module
 	}
 
 	[MethodImpl(MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public unsafe static void* @new(uint p0)
+	public unsafe static void* @new(uint size)
 	{
-		return (void*)Marshal.AllocHGlobal((int)p0);
+		return (void*)Marshal.AllocHGlobal((int)size);
 	}
 
 	[MethodImpl(MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public unsafe static void delete(void* p0)
+	public unsafe static void delete(void* memory)
 	{
-		Marshal.FreeHGlobal((IntPtr)p0);
+		Marshal.FreeHGlobal((IntPtr)memory);
 	}
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
@@ -218,7 +216,7 @@ internal class Module
 	public unsafe static extern void DestroySoundCore(SoundCore* core);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public unsafe static extern int NativeHelper(void* p0, uint p1, void* p2);
+	public unsafe static extern int Memset(void* destination, uint value, void* count);
 }
 
 /// <summary>
