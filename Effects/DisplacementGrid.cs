@@ -152,7 +152,7 @@ namespace Effects
 			float cos = (float)Math.Cos(Angle) / Zoom;
 			float sin = (float)Math.Sin(Angle) / Zoom;
 			float negsin = (float)-Math.Sin(Angle) / Zoom;
-			float negcos = (float)Math.Cos(Angle) / Zoom;
+			float cos2 = (float)Math.Cos(Angle) / Zoom;
 
 			for (int y = 0; y < m_yCount; y++)
 			{
@@ -162,7 +162,7 @@ namespace Effects
 					float yy = verts[y * m_xCount + x].Tv;
 
 					verts[y * m_xCount + x].Tu = cos * xx + sin * yy + xPos;
-					verts[y * m_xCount + x].Tv = negsin * xx + negcos * yy + yPos;
+					verts[y * m_xCount + x].Tv = negsin * xx + cos2 * yy + yPos;
 				}
 			}
 

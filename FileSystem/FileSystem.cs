@@ -70,17 +70,17 @@ namespace FileSystem
                     if (size == 0)
                         continue;
 
-                    byte[] butt = new byte[(uint)size];
+                    byte[] entryData = new byte[(uint)size];
 
                     b = 1;
                     t = 0;
                     while (b > 0)
                     {
-                        b = input.Read(butt, t, Math.Min(640, butt.Length - t));
+                        b = input.Read(entryData, t, Math.Min(640, entryData.Length - t));
                         t += b;
                     }
                     // Duplicate names differing only in case make Add throw.
-                    files.Add(zipEntry.Name.ToLower(), butt);
+                    files.Add(zipEntry.Name.ToLower(), entryData);
                 }
                 input.Close();
             }

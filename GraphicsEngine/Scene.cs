@@ -123,7 +123,7 @@ namespace GraphicsEngine
 				{
 					// Returns a new wrapper on each call, so two lookups of the same ID give
 					// different objects. Null means no node has that ID.
-					return new Node(((ScenePlayer.Node)m_Scene.Nodes[i]));
+					return new Node(n);
 				}
 			}
 			return null;

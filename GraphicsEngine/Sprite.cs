@@ -113,9 +113,7 @@ namespace GraphicsEngine
 			{
 				Graphics.D3D_Device.SetTexture(0, null);
 			}
-			// 28 is the stride of one TransformedColoredTextured vertex: seven 4-byte floats and
-			// ints.
-			Graphics.D3D_Device.SetStreamSource(0, m_VB, 0, 28);
+			Graphics.D3D_Device.SetStreamSource(0, m_VB, 0, CustomVertex.TransformedColoredTextured.StrideSize);
 			Graphics.D3D_Device.VertexFormat = VertexFormats.Transformed | VertexFormats.Diffuse | VertexFormats.Texture1;
 			// Two triangles in a strip from four vertices make the rectangle.
 			Graphics.D3D_Device.DrawPrimitives(PrimitiveType.TriangleStrip, 0, 2);
@@ -138,26 +136,25 @@ namespace GraphicsEngine
 			float x1a = -Width * 0.5f, x2a = Width * 0.5f;
 			float y1 = -Height * 0.5f, y2 = -Height * 0.5f, y1a = Height * 0.5f, y2a = Height * 0.5f;
 
-			// The names sina and cosa hold the cosine and sine respectively. Each corner is
-			// rotated, offset by XPos and YPos, then scaled by the screen size to give pixel
-			// coordinates.
+			// Each corner is rotated, offset by XPos and YPos, then scaled by the screen size to
+			// give pixel coordinates.
 			float angle = (Angle * 3.1415f) / 180.0f;
-			float sina = (float)Math.Cos(angle);
-			float cosa = (float)Math.Sin(angle);
-			float sinaa = (float)-Math.Sin(angle);
-			float cosaa = (float)Math.Cos(angle);
+			float cos = (float)Math.Cos(angle);
+			float sin = (float)Math.Sin(angle);
+			float negsin = (float)-Math.Sin(angle);
+			float cos2 = (float)Math.Cos(angle);
 
-			float rx1 = ((sina * x1 + cosa * y1 + XPos) * Graphics.Width);
-			float ry1 = ((sinaa * x1 + cosaa * y1 + YPos) * Graphics.Height);
+			float rx1 = ((cos * x1 + sin * y1 + XPos) * Graphics.Width);
+			float ry1 = ((negsin * x1 + cos2 * y1 + YPos) * Graphics.Height);
 
-			float rx2 = ((sina * x2 + cosa * y2 + XPos) * Graphics.Width);
-			float ry2 = ((sinaa * x2 + cosaa * y2 + YPos) * Graphics.Height);
+			float rx2 = ((cos * x2 + sin * y2 + XPos) * Graphics.Width);
+			float ry2 = ((negsin * x2 + cos2 * y2 + YPos) * Graphics.Height);
 
-			float rx1a = ((sina * x1a + cosa * y1a + XPos) * Graphics.Width);
-			float ry1a = ((sinaa * x1a + cosaa * y1a + YPos) * Graphics.Height);
+			float rx1a = ((cos * x1a + sin * y1a + XPos) * Graphics.Width);
+			float ry1a = ((negsin * x1a + cos2 * y1a + YPos) * Graphics.Height);
 
-			float rx2a = ((sina * x2a + cosa * y2a + XPos) * Graphics.Width);
-			float ry2a = ((sinaa * x2a + cosaa * y2a + YPos) * Graphics.Height);
+			float rx2a = ((cos * x2a + sin * y2a + XPos) * Graphics.Width);
+			float ry2a = ((negsin * x2a + cos2 * y2a + YPos) * Graphics.Height);
 
 			// Intensity scales all three colour channels equally, and Render modulates the texture
 			// by this colour. It must stay within 0 to 1, because a value above 1 gives a

@@ -224,7 +224,7 @@ namespace ParticleAnimation
 			Graphics.D3D_Device.RenderState.Ambient = Color.FromArgb(255, 255, 255);
 
 			//use alpha, if set up
-			if (BlendMode != 0)
+			if (BlendMode != SpriteBlend.None)
 			{
 				Graphics.D3D_Device.RenderState.AlphaBlendEnable = true;
 				//add
@@ -511,7 +511,7 @@ namespace ParticleAnimation
 			Graphics.D3D_Device.RenderState.Ambient = Color.FromArgb(255,255,255);
 
 			//use alpha, if set up
-			if (BlendMode != 0)
+			if (BlendMode != SpriteBlend.None)
 			{
 				Graphics.D3D_Device.RenderState.AlphaBlendEnable = true;
 				//add
