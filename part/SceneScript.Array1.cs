@@ -6,65 +6,65 @@ using System.Drawing;
 public partial class SceneScript : GlobalScope {
 
     [JSFunctionAttribute(JSFunctionAttributeEnum.HasThisObject | JSFunctionAttributeEnum.HasEngine)]
-    public static void Array1(object @this, VsaEngine u, object startbpm, object duration) {
+    public static void Array1(object @this, VsaEngine engine, object startbpm, object duration) {
         object bgColor = null;
         double Fvalue;
         double currentid;
         double firstbeat;
         double firsttime;
-        CompositeFunction tps;
-        CompositeFunction nce;
-        double tempz;
+        CompositeFunction flashes;
+        CompositeFunction stages;
+        double beat;
         double elapsed;
         Fvalue = 0;
         currentid = 0;
-        if (Convert.ToBoolean(LateGet(Renderer, "Running", u), true)) {
+        if (Convert.ToBoolean(LateGet(Renderer, "Running", engine), true)) {
             firstbeat = 0;
-            firsttime = Convert.ToNumber(LateCall(Timeline, "GetTimeInSeconds", u));
-            tps = new CompositeFunction(((float)(0)), ((float)(1)));
-            tps.Functions.Add(new TapFunction(((float)(0)), ((float)(1)), ((float)(1))));
-            tps.Functions.Add(new TapFunction(((float)(8)), ((float)(1)), ((float)(1))));
-            tps.Functions.Add(new TapFunction(((float)(16)), ((float)(1)), ((float)(1))));
-            tps.Functions.Add(new TapFunction(((float)(24)), ((float)(1)), ((float)(1))));
-            tps.Functions.Add(new TapFunction(((float)(32)), ((float)(1)), ((float)(1))));
-            tps.Functions.Add(new TapFunction(((float)(40)), ((float)(1)), ((float)(1))));
-            tps.Functions.Add(new TapFunction(((float)(48)), ((float)(1)), ((float)(1))));
-            tps.Functions.Add(new TapFunction(((float)(56)), ((float)(1)), ((float)(1))));
-            nce = new CompositeFunction();
-            nce.Functions.Add(new BoxFunction(((float)(8)), 1000f, ((float)(1))));
-            nce.Functions.Add(new BoxFunction(((float)(16)), 1000f, ((float)(1))));
-            nce.Functions.Add(new BoxFunction(((float)(24)), 1000f, ((float)(1))));
-            nce.Functions.Add(new BoxFunction(((float)(32)), 1000f, ((float)(1))));
-            nce.Functions.Add(new BoxFunction(((float)(40)), 1000f, ((float)(1))));
-            nce.Functions.Add(new BoxFunction(((float)(48)), 1000f, ((float)(1))));
-            nce.Functions.Add(new BoxFunction(((float)(56)), 1000f, ((float)(1))));
+            firsttime = Convert.ToNumber(LateCall(Timeline, "GetTimeInSeconds", engine));
+            flashes = new CompositeFunction(0f, 1f);
+            flashes.Functions.Add(new TapFunction(0f, 1f, 1f));
+            flashes.Functions.Add(new TapFunction(8f, 1f, 1f));
+            flashes.Functions.Add(new TapFunction(16f, 1f, 1f));
+            flashes.Functions.Add(new TapFunction(24f, 1f, 1f));
+            flashes.Functions.Add(new TapFunction(32f, 1f, 1f));
+            flashes.Functions.Add(new TapFunction(40f, 1f, 1f));
+            flashes.Functions.Add(new TapFunction(48f, 1f, 1f));
+            flashes.Functions.Add(new TapFunction(56f, 1f, 1f));
+            stages = new CompositeFunction();
+            stages.Functions.Add(new BoxFunction(8f, 1000f, 1f));
+            stages.Functions.Add(new BoxFunction(16f, 1000f, 1f));
+            stages.Functions.Add(new BoxFunction(24f, 1000f, 1f));
+            stages.Functions.Add(new BoxFunction(32f, 1000f, 1f));
+            stages.Functions.Add(new BoxFunction(40f, 1000f, 1f));
+            stages.Functions.Add(new BoxFunction(48f, 1000f, 1f));
+            stages.Functions.Add(new BoxFunction(56f, 1000f, 1f));
             // Runs once per frame until the timeline reaches startbpm + duration in beats, or the
             // renderer stops running.
-            while (Convert.ToNumber(LateCall(Timeline, "GetTimeInBpms", u)) < Convert.ToNumber(Plus.DoOp(duration, startbpm))
-                && Convert.ToBoolean(LateGet(Renderer, "Running", u), true)) {
-                tempz = Convert.ToNumber(LateCall(Timeline, "GetTimeInBpms", u)) - Convert.ToNumber(startbpm);
-                elapsed = (Convert.ToNumber(LateCall(Timeline, "GetTimeInSeconds", u)) - firsttime) * 5;
+            while (Convert.ToNumber(LateCall(Timeline, "GetTimeInBpms", engine)) < Convert.ToNumber(Plus.DoOp(duration, startbpm))
+                && Convert.ToBoolean(LateGet(Renderer, "Running", engine), true)) {
+                beat = Convert.ToNumber(LateCall(Timeline, "GetTimeInBpms", engine)) - Convert.ToNumber(startbpm);
+                elapsed = (Convert.ToNumber(LateCall(Timeline, "GetTimeInSeconds", engine)) - firsttime) * 5;
                 // These phase checks are sequential ifs, not else-ifs. When a phase pushes Fvalue
                 // to the next threshold, the next phase's block runs in the same frame and takes
                 // over the frame's colour, scale and Fvalue.
                 if (Fvalue < 75) {
-                    bgColor = System.Drawing.Color.FromArgb(((int)(17)), ((int)(13)), ((int)(23)));
+                    bgColor = System.Drawing.Color.FromArgb(17, 13, 23);
                     if (currentid == 0) {
-                        firstbeat = Convert.ToNumber(LateCall(Timeline, "GetTimeInSeconds", u));
+                        firstbeat = Convert.ToNumber(LateCall(Timeline, "GetTimeInSeconds", engine));
                     }
                     // The first phase runs on its own clock, starting at 72. elapsed is seconds ×
                     // 5, so Fvalue reaches 75 after 4 seconds (elapsed / 2 = 10, and 10 × 0.3 + 72
                     // = 75).
                     Fvalue = elapsed / 2 * 0.3 + 72;
                     currentid = 1;
-                    // The phase ends early once nce gives 1 at the current beat offset.
-                    if (nce.EvalF(((float)(tempz))) == 1) {
+                    // The phase ends early once stages gives 1 at the current beat offset.
+                    if (stages.EvalF((float)beat) == 1) {
                         Fvalue = 75;
                     }
-                    SetStartScale(u, 0.6, 0.2, 0.2);
+                    SetStartScale(engine, 0.6, 0.2, 0.2);
                 }
                 if (Fvalue >= 75 && Fvalue < 143) {
-                    bgColor = System.Drawing.Color.FromArgb(((int)(2)), ((int)(18)), ((int)(23)));
+                    bgColor = System.Drawing.Color.FromArgb(2, 18, 23);
                     // On the first frame of this phase, currentid still holds the previous phase's
                     // id. firstbeat is then rebased, so this phase starts exactly at 127 and rises
                     // by 0.55 per unit of elapsed / 2.
@@ -73,15 +73,15 @@ public partial class SceneScript : GlobalScope {
                     }
                     Fvalue = (elapsed / 2 - firstbeat) * 0.55 + 127;
                     currentid = 2;
-                    // The phase jumps to the next threshold when nce gives 4 at the current beat
+                    // The phase jumps to the next threshold when stages gives 4 at the current beat
                     // offset. Otherwise it only leaves on reaching 143 by time.
-                    if (nce.EvalF(((float)(tempz))) == 4) {
+                    if (stages.EvalF((float)beat) == 4) {
                         Fvalue = 143;
                     }
-                    SetStartScale(u, 1.8, 0.05, 0.2);
+                    SetStartScale(engine, 1.8, 0.05, 0.2);
                 }
                 if (Fvalue >= 143 && Fvalue < 213.8) {
-                    bgColor = System.Drawing.Color.FromArgb(((int)(3)), ((int)(22)), ((int)(15)));
+                    bgColor = System.Drawing.Color.FromArgb(3, 22, 15);
                     // firstbeat is rebased on entry, as in the earlier phases, so this phase
                     // starts at 205.
                     if (currentid == 2) {
@@ -89,13 +89,13 @@ public partial class SceneScript : GlobalScope {
                     }
                     Fvalue = (elapsed / 2 - firstbeat) * 0.45 + 205;
                     currentid = 3;
-                    if (nce.EvalF(((float)(tempz))) == 6) {
+                    if (stages.EvalF((float)beat) == 6) {
                         Fvalue = 213.8;
                     }
-                    SetStartScale(u, 0.5, 0.15, 0.2);
+                    SetStartScale(engine, 0.5, 0.15, 0.2);
                 }
                 if (Fvalue >= 213.8 && Fvalue < 448) {
-                    bgColor = System.Drawing.Color.FromArgb(((int)(17)), ((int)(13)), ((int)(23)));
+                    bgColor = System.Drawing.Color.FromArgb(17, 13, 23);
                     // The rebase makes this phase start at 422 and advance at the raw elapsed / 2
                     // rate.
                     if (currentid == 3) {
@@ -103,21 +103,21 @@ public partial class SceneScript : GlobalScope {
                     }
                     Fvalue = (elapsed / 2 - firstbeat) * 1 + 422;
                     currentid = 4;
-                    if (nce.EvalF(((float)(tempz))) == 7) {
+                    if (stages.EvalF((float)beat) == 7) {
                         Fvalue = 448;
                     }
-                    SetStartScale(u, 0.3, 0.3, 0.2);
+                    SetStartScale(engine, 0.3, 0.3, 0.2);
                 }
-                // This phase has no nce check. It only leaves when its own clock, starting at
+                // This phase has no stages check. It only leaves when its own clock, starting at
                 // 835.5 and rising 0.25 per unit, passes 842.
                 if (Fvalue >= 448 && Fvalue < 842) {
-                    bgColor = System.Drawing.Color.FromArgb(((int)(23)), ((int)(10)), ((int)(7)));
+                    bgColor = System.Drawing.Color.FromArgb(23, 10, 7);
                     if (currentid == 4) {
                         firstbeat = elapsed / 2;
                     }
                     Fvalue = (elapsed / 2 - firstbeat) * 0.25 + 835.5;
                     currentid = 5;
-                    SetStartScale(u, 2.0, 0.4, 0.2);
+                    SetStartScale(engine, 2.0, 0.4, 0.2);
                 }
                 // Past 842, Fvalue follows the absolute section time again: elapsed / 2 × 6 + 830.
                 if (Fvalue > 842 && Fvalue < 8400000002) {
@@ -126,33 +126,33 @@ public partial class SceneScript : GlobalScope {
                 // Frame order: begin, clear to the phase colour, scene and camera, object, both
                 // particle systems, beat flash, then end and present. The flash is drawn after
                 // everything else in the frame.
-                LateCall(Renderer, "Begin", u);
-                LateCall(Renderer, "ClearRenderTarget", u, bgColor);
+                LateCall(Renderer, "Begin", engine);
+                LateCall(Renderer, "ClearRenderTarget", engine, bgColor);
                 // The scene and both particle systems run at 0.9 of Fvalue. The object's rotations
                 // and render use the full Fvalue.
-                LateCall(Array1_scene, "Update", u, Fvalue * 0.9);
-                LateCall(Array1_scene, "ActivateCamera", u, Fvalue * 0.9);
-                LateSet(LateGet(Array1_oa, "FormX", u), "PreRotZ", 0.2 * Fvalue, u);
-                LateSet(LateGet(Array1_oa, "FormY", u), "PreRotZ", 0.2 * Fvalue, u);
-                LateSet(LateGet(Array1_oa, "FormX", u), "PreRotY", 0.19 * Fvalue, u);
-                LateSet(LateGet(Array1_oa, "FormY", u), "PreRotY", 0.18 * Fvalue, u);
-                LateSet(LateGet(Array1_oa, "FormX", u), "PreRotX", 0.16 * Fvalue, u);
-                LateSet(LateGet(Array1_oa, "FormY", u), "PreRotX", 0.15 * Fvalue, u);
-                LateSet(LateGet(Array1_oa, "FormX", u), "TransX", 0.002 * Fvalue, u);
-                LateSet(LateGet(Array1_oa, "FormY", u), "TransX", 0.012 * Fvalue, u);
-                LateCall(Array1_oa, "Update", u);
-                LateCall(Array1_oa, "Render", u, Fvalue);
-                LateCall(Array1_ps3, "Update", u, Fvalue * 0.9);
-                LateCall(Array1_ps3, "Render", u, Fvalue * 0.9);
-                LateCall(Array1_ps4, "Update", u, Fvalue * 0.9);
-                LateCall(Array1_ps4, "Render", u, Fvalue * 0.9);
-                // tps has taps every 8 beats from 0 to 56. A flash is drawn only while the tap
+                LateCall(Array1_scene, "Update", engine, Fvalue * 0.9);
+                LateCall(Array1_scene, "ActivateCamera", engine, Fvalue * 0.9);
+                LateSet(LateGet(Array1_oa, "FormX", engine), "PreRotZ", 0.2 * Fvalue, engine);
+                LateSet(LateGet(Array1_oa, "FormY", engine), "PreRotZ", 0.2 * Fvalue, engine);
+                LateSet(LateGet(Array1_oa, "FormX", engine), "PreRotY", 0.19 * Fvalue, engine);
+                LateSet(LateGet(Array1_oa, "FormY", engine), "PreRotY", 0.18 * Fvalue, engine);
+                LateSet(LateGet(Array1_oa, "FormX", engine), "PreRotX", 0.16 * Fvalue, engine);
+                LateSet(LateGet(Array1_oa, "FormY", engine), "PreRotX", 0.15 * Fvalue, engine);
+                LateSet(LateGet(Array1_oa, "FormX", engine), "TransX", 0.002 * Fvalue, engine);
+                LateSet(LateGet(Array1_oa, "FormY", engine), "TransX", 0.012 * Fvalue, engine);
+                LateCall(Array1_oa, "Update", engine);
+                LateCall(Array1_oa, "Render", engine, Fvalue);
+                LateCall(Array1_ps3, "Update", engine, Fvalue * 0.9);
+                LateCall(Array1_ps3, "Render", engine, Fvalue * 0.9);
+                LateCall(Array1_ps4, "Update", engine, Fvalue * 0.9);
+                LateCall(Array1_ps4, "Render", engine, Fvalue * 0.9);
+                // flashes has taps every 8 beats from 0 to 56. A flash is drawn only while the tap
                 // value at the current beat offset is above zero.
-                if ((((double)(tps.EvalF(((float)(tempz))))) > 0)) {
-                    LateCall(Renderer, "FadeUp", u, tps.EvalF(((float)(tempz))));
+                if (flashes.EvalF((float)beat) > 0) {
+                    LateCall(Renderer, "FadeUp", engine, flashes.EvalF((float)beat));
                 }
-                LateCall(Renderer, "End", u);
-                LateCall(Renderer, "Present", u);
+                LateCall(Renderer, "End", engine);
+                LateCall(Renderer, "Present", engine);
             }
         }
     }
