@@ -10,12 +10,12 @@ public partial class SceneScript
 		while (((dynamic)Renderer).Running && ((dynamic)Timeline).GetTimeInBpms() < (dynamic)startbpm + (dynamic)duration) {
 			// Scales elapsed beats by 0.4 before the scene, camera and particle systems see them;
 			// 10 beats in gives 4.
-			var intensity = (float)((((dynamic)Timeline).GetTimeInBpms() - (dynamic)startbpm) * 0.4);
+			var time = (float)((((dynamic)Timeline).GetTimeInBpms() - (dynamic)startbpm) * 0.4);
 			var scale = 0.75f;
 			
 			((dynamic)Renderer).Begin((dynamic)HolObj1_rt1);
 				((dynamic)Renderer).ClearRenderTarget(0,0,0);
-				((dynamic)HolObj1_sceneglow).Update(intensity);	
+				((dynamic)HolObj1_sceneglow).Update(time);	
 				((dynamic)HolObj1_sceneglow).Render();
 			((dynamic)Renderer).End();
 			
@@ -24,20 +24,20 @@ public partial class SceneScript
 			
 			((dynamic)Renderer).Begin();
 				((dynamic)Renderer).ClearRenderTarget(31, 36, 44);
-				((dynamic)HolObj1_scene).Update(intensity);
+				((dynamic)HolObj1_scene).Update(time);
 				((dynamic)HolObj1_scene).Render();
 				
-				((dynamic)HolObj1_scene).ActivateCamera(intensity);
+				((dynamic)HolObj1_scene).ActivateCamera(time);
 				
-				((dynamic)HolObj1_ps3).Update(intensity);
-				((dynamic)HolObj1_ps3).Render(intensity);
-				((dynamic)HolObj1_ps4).Update(intensity);
-				((dynamic)HolObj1_ps4).Render(intensity);
+				((dynamic)HolObj1_ps3).Update(time);
+				((dynamic)HolObj1_ps3).Render(time);
+				((dynamic)HolObj1_ps4).Update(time);
+				((dynamic)HolObj1_ps4).Render(time);
 				
-				((dynamic)HolObj1_ps).Update(intensity/scale);
-				((dynamic)HolObj1_ps).Render(intensity/scale);
-				((dynamic)HolObj1_ps2).Update(intensity/scale);
-				((dynamic)HolObj1_ps2).Render(intensity/scale);
+				((dynamic)HolObj1_ps).Update(time/scale);
+				((dynamic)HolObj1_ps).Render(time/scale);
+				((dynamic)HolObj1_ps2).Update(time/scale);
+				((dynamic)HolObj1_ps2).Render(time/scale);
 			
 				((dynamic)HolObj1_glow).XPos = 0.484375f;
 				((dynamic)HolObj1_glow).YPos = 0.484375f;
@@ -48,8 +48,8 @@ public partial class SceneScript
 			// Dividing by 0.4 undoes the scaling to get elapsed beats, so fading starts 4 beats
 			// before the window ends. With duration 16, at beat 14 the argument is (14 - 16 + 4) /
 			// 4 = 0.5, rising toward 1 at the end.
-			if (intensity/0.4 > (dynamic)duration - 4)
-				((dynamic)Renderer).FadeDown((float)((intensity/0.4 - (dynamic)duration + 4) / 4));			
+			if (time/0.4 > (dynamic)duration - 4)
+				((dynamic)Renderer).FadeDown((float)((time/0.4 - (dynamic)duration + 4) / 4));			
 			((dynamic)Renderer).End();
 			
 			((dynamic)Renderer).Present();
@@ -64,11 +64,11 @@ public partial class SceneScript
 	public static void Spike1(object @this, VsaEngine engine, object startbpm, object duration) {
 		while (((dynamic)Renderer).Running && ((dynamic)Timeline).GetTimeInBpms() < (dynamic)startbpm + (dynamic)duration) { 
 			// Elapsed beats are used unscaled here; each consumer receives half of the value.
-			var intensity = (float)(((dynamic)Timeline).GetTimeInBpms() - (dynamic)startbpm);
+			var time = (float)(((dynamic)Timeline).GetTimeInBpms() - (dynamic)startbpm);
 		
 			((dynamic)Renderer).Begin((dynamic)Spike1_rt1);
 				((dynamic)Renderer).ClearRenderTarget(0,0,0);
-				((dynamic)Spike1_sceneglow).Update(intensity*0.5f);
+				((dynamic)Spike1_sceneglow).Update(time*0.5f);
 				((dynamic)Spike1_sceneglow).Render();
 			((dynamic)Renderer).End();
 			
@@ -77,15 +77,15 @@ public partial class SceneScript
 			
 			((dynamic)Renderer).Begin();
 				((dynamic)Renderer).ClearRenderTarget(0, 0, 0);
-				((dynamic)Spike1_scene).Update(intensity*0.5f);
+				((dynamic)Spike1_scene).Update(time*0.5f);
 				((dynamic)Spike1_scene).Render();
 				
-				((dynamic)Spike1_scene).ActivateCamera(intensity*0.5f);
+				((dynamic)Spike1_scene).ActivateCamera(time*0.5f);
 				
-				((dynamic)Spike1_ps3).Update(intensity*0.5f);
-				((dynamic)Spike1_ps3).Render(intensity*0.5f);
-				((dynamic)Spike1_ps4).Update(intensity*0.5f);
-				((dynamic)Spike1_ps4).Render(intensity*0.5f);
+				((dynamic)Spike1_ps3).Update(time*0.5f);
+				((dynamic)Spike1_ps3).Render(time*0.5f);
+				((dynamic)Spike1_ps4).Update(time*0.5f);
+				((dynamic)Spike1_ps4).Render(time*0.5f);
 				
 				((dynamic)Spike1_glow).XPos = 0.484375f;
 				((dynamic)Spike1_glow).YPos = 0.484375f;
@@ -95,8 +95,8 @@ public partial class SceneScript
 			
 			// Fades in over the first beat only: FadeUp gets 1 at the start, 0.5 half a beat in,
 			// and nothing from beat 1 on.
-			if (intensity < 1) {
-				((dynamic)Renderer).FadeUp(1-intensity);
+			if (time < 1) {
+				((dynamic)Renderer).FadeUp(1-time);
 			}		
 			((dynamic)Renderer).End();
 			

@@ -102,13 +102,13 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope {
         Dynamics.CompositeFunction flash = new Dynamics.CompositeFunction();
         double tap = 0;
         while (tap < 16) {
-            flash.Functions.Add((object)new Dynamics.TapFunction((float)(tap * 2), 0.8f, 1f));
+            flash.Functions.Add(new Dynamics.TapFunction((float)(tap * 2), 0.8f, 1f));
             tap = tap + 1;
         }
-        // Node 268435457 is fetched twice; the cluster and the particle system are both built on
+        // Node 0x10000001 is fetched twice; the cluster and the particle system are both built on
         // that node.
-        Meta2_cluster = ParticleAnimation.Cluster.RandomHollowSphere((GraphicsEngine.Node)CallMember(Meta2_scene, "GetNode", engine, 268435457), 40, 0.1f);
-        Meta2_ps = new ParticleAnimation.ParticleSystem((GraphicsEngine.Node)CallMember(Meta2_scene, "GetNode", engine, 268435457), (ParticleAnimation.Cluster)Meta2_cluster, new ParticleAnimation.EulerIntegrator(), (ParticleAnimation.Visualizer)Meta2_vis, 0, false);
+        Meta2_cluster = ParticleAnimation.Cluster.RandomHollowSphere((GraphicsEngine.Node)CallMember(Meta2_scene, "GetNode", engine, 0x10000001), 40, 0.1f);
+        Meta2_ps = new ParticleAnimation.ParticleSystem((GraphicsEngine.Node)CallMember(Meta2_scene, "GetNode", engine, 0x10000001), (ParticleAnimation.Cluster)Meta2_cluster, new ParticleAnimation.EulerIntegrator(), (ParticleAnimation.Visualizer)Meta2_vis, 0, false);
         CallMember(Meta2_ps, "AddAffector", engine, Meta2_attract);
         SetMember(Meta2_ps, "Sync", Timeline, engine);
         CallMember(GetMember(Renderer, "UpdateList", engine), "Add", engine, Meta2_ps);

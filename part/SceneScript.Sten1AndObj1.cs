@@ -7,7 +7,7 @@ using Dynamics;
 
 public partial class SceneScript : GlobalScope {
     [JSFunction(JSFunctionAttributeEnum.HasThisObject | JSFunctionAttributeEnum.HasEngine)]
-    public static void Sten1(object @this, VsaEngine u, object startbpm, object duration) {
+    public static void Sten1(object @this, VsaEngine engine, object startbpm, object duration) {
         if (((dynamic)Renderer).Running) {
             var attack = new LFO(LFOMode.Sine, 10.0f, 0.0f, 0.9f, 0.0f);
             // Each system is synced to the timeline, stepped at 1/30 s and added to the renderer's
@@ -54,7 +54,7 @@ public partial class SceneScript : GlobalScope {
     }
 
     [JSFunction(JSFunctionAttributeEnum.HasThisObject | JSFunctionAttributeEnum.HasEngine)]
-    public static void Obj1(object @this, VsaEngine u, object startbpm, object duration) {
+    public static void Obj1(object @this, VsaEngine engine, object startbpm, object duration) {
         if (((dynamic)Renderer).Running) {
             var func = new CompositeFunction();
             func.Functions.Add(new TapFunction(0.05f, 0.9f, 0.3f));
