@@ -16,38 +16,38 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
                 // Five windows whose start points step by 0.75 (48.5, 49.25 … 51.5). The logo code
                 // below treats this sum as a piece counter: it expects EvalF to return 1 to 5 as
                 // more windows cover the current time.
-                Dynamics.CompositeFunction function = new Dynamics.CompositeFunction();
-                function.Functions.Add(new Dynamics.BoxFunction(48.5f, 1000, 1));
-                function.Functions.Add(new Dynamics.BoxFunction(49.25f, 1000, 1));
-                function.Functions.Add(new Dynamics.BoxFunction(50, 1000, 1));
-                function.Functions.Add(new Dynamics.BoxFunction(50.75f, 1000, 1));
-                function.Functions.Add(new Dynamics.BoxFunction(51.5f, 1000, 1));
+                Dynamics.CompositeFunction logoStages = new Dynamics.CompositeFunction();
+                logoStages.Functions.Add(new Dynamics.BoxFunction(48.5f, 1000, 1));
+                logoStages.Functions.Add(new Dynamics.BoxFunction(49.25f, 1000, 1));
+                logoStages.Functions.Add(new Dynamics.BoxFunction(50, 1000, 1));
+                logoStages.Functions.Add(new Dynamics.BoxFunction(50.75f, 1000, 1));
+                logoStages.Functions.Add(new Dynamics.BoxFunction(51.5f, 1000, 1));
                 // Five taps that share one shape and are 0.75 apart. They add a slower pulse to
                 // the glow width and strength in the BlurX and BlurY calls.
-                Dynamics.CompositeFunction function1 = new Dynamics.CompositeFunction();
-                function1.Functions.Add(new Dynamics.TapFunction(0.5f, 1, 0.5f));
-                function1.Functions.Add(new Dynamics.TapFunction(1.25f, 1, 0.5f));
-                function1.Functions.Add(new Dynamics.TapFunction(2, 1, 0.5f));
-                function1.Functions.Add(new Dynamics.TapFunction(2.75f, 1, 0.5f));
-                function1.Functions.Add(new Dynamics.TapFunction(3.5f, 1, 0.5f));
+                Dynamics.CompositeFunction slowPulse = new Dynamics.CompositeFunction();
+                slowPulse.Functions.Add(new Dynamics.TapFunction(0.5f, 1, 0.5f));
+                slowPulse.Functions.Add(new Dynamics.TapFunction(1.25f, 1, 0.5f));
+                slowPulse.Functions.Add(new Dynamics.TapFunction(2, 1, 0.5f));
+                slowPulse.Functions.Add(new Dynamics.TapFunction(2.75f, 1, 0.5f));
+                slowPulse.Functions.Add(new Dynamics.TapFunction(3.5f, 1, 0.5f));
                 // Eight short, narrow taps at irregular offsets. They form a faster rhythm pattern
                 // that drives the main part of the glow pulse.
-                Dynamics.CompositeFunction function2 = new Dynamics.CompositeFunction();
-                function2.Functions.Add(new Dynamics.TapFunction(0, 0.2f, 0.2f));
-                function2.Functions.Add(new Dynamics.TapFunction(0.25f, 0.2f, 0.2f));
-                function2.Functions.Add(new Dynamics.TapFunction(1, 0.2f, 0.2f));
-                function2.Functions.Add(new Dynamics.TapFunction(1.5f, 0.2f, 0.2f));
-                function2.Functions.Add(new Dynamics.TapFunction(2.25f, 0.2f, 0.2f));
-                function2.Functions.Add(new Dynamics.TapFunction(2.75f, 0.2f, 0.2f));
-                function2.Functions.Add(new Dynamics.TapFunction(3.25f, 0.2f, 0.2f));
-                function2.Functions.Add(new Dynamics.TapFunction(3.5f, 0.2f, 0.2f));
+                Dynamics.CompositeFunction fastPulse = new Dynamics.CompositeFunction();
+                fastPulse.Functions.Add(new Dynamics.TapFunction(0, 0.2f, 0.2f));
+                fastPulse.Functions.Add(new Dynamics.TapFunction(0.25f, 0.2f, 0.2f));
+                fastPulse.Functions.Add(new Dynamics.TapFunction(1, 0.2f, 0.2f));
+                fastPulse.Functions.Add(new Dynamics.TapFunction(1.5f, 0.2f, 0.2f));
+                fastPulse.Functions.Add(new Dynamics.TapFunction(2.25f, 0.2f, 0.2f));
+                fastPulse.Functions.Add(new Dynamics.TapFunction(2.75f, 0.2f, 0.2f));
+                fastPulse.Functions.Add(new Dynamics.TapFunction(3.25f, 0.2f, 0.2f));
+                fastPulse.Functions.Add(new Dynamics.TapFunction(3.5f, 0.2f, 0.2f));
                 // This is one iteration per frame. It stops when the timeline passes the sum of
                 // startbpm and duration, or when the renderer stops running.
                 while (true)
                 {
                     LateBinding timeBinding = new LateBinding("GetTimeInBpms");
                     timeBinding.obj = Microsoft.JScript.Convert.ToObject(Timeline, engine);
-                    if (!(new Relational(58).EvaluateRelational(timeBinding.Call(new object[0], false, false, engine), new Plus().EvaluatePlus(duration, startbpm)) < 0))
+                    if (!(new Relational((int)JSToken.LessThan).EvaluateRelational(timeBinding.Call(new object[0], false, false, engine), new Plus().EvaluatePlus(duration, startbpm)) < 0))
                     {
                         break;
                     }
@@ -60,13 +60,13 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
                     {
                         break;
                     }
-                    // obj1 is the frame time derived from the timeline and startbpm. The scene
+                    // time is the frame time derived from the timeline and startbpm. The scene
                     // update, camera, particles, blur pulses, logo reveal and both fades all read
                     // this one value, so they stay in step.
-                    NumericBinary expression = new NumericBinary(0x2f);
+                    NumericBinary minus = new NumericBinary((int)JSToken.Minus);
                     LateBinding binding1 = new LateBinding("GetTimeInBpms");
                     binding1.obj = Microsoft.JScript.Convert.ToObject(Timeline, engine);
-                    object obj1 = expression.EvaluateNumericBinary(binding1.Call(new object[0], false, false, engine), startbpm);
+                    object time = minus.EvaluateNumericBinary(binding1.Call(new object[0], false, false, engine), startbpm);
                     // This is the first pass. The 3D scene and the particles go into Tent1_rt1.
                     LateBinding binding2 = new LateBinding("Begin");
                     binding2.obj = Microsoft.JScript.Convert.ToObject(Renderer, engine);
@@ -78,24 +78,24 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
                     // frame's state.
                     LateBinding binding4 = new LateBinding("Update");
                     binding4.obj = Microsoft.JScript.Convert.ToObject(Tent1_scene, engine);
-                    binding4.Call(new object[] { obj1 }, false, false, engine);
+                    binding4.Call(new object[] { time }, false, false, engine);
                     LateBinding binding5 = new LateBinding("ActivateCamera");
                     binding5.obj = Microsoft.JScript.Convert.ToObject(Tent1_scene, engine);
-                    binding5.Call(new object[] { obj1 }, false, false, engine);
+                    binding5.Call(new object[] { time }, false, false, engine);
                     // Every particle system is updated before any is rendered, so each system is
                     // drawn from state at the same time. CurrentIndex is a shared field, so both
                     // loops reset it to 0 before they run.
-                    for (CurrentIndex = 0; new Relational(58).EvaluateRelational(CurrentIndex, Tent1_count) < 0; CurrentIndex = new PostOrPrefixOperator(1).EvaluatePostOrPrefix(ref CurrentIndex))
+                    for (CurrentIndex = 0; new Relational((int)JSToken.LessThan).EvaluateRelational(CurrentIndex, Tent1_count) < 0; CurrentIndex = new PostOrPrefixOperator(1).EvaluatePostOrPrefix(ref CurrentIndex))
                     {
                         LateBinding binding6 = new LateBinding("Update");
                         binding6.obj = Microsoft.JScript.Convert.ToObject(LateBinding.CallValue(((Microsoft.JScript.IActivationObject)engine.ScriptObjectStackTop()).GetDefaultThisObject(), Tent1_systems, new object[] { CurrentIndex }, false, true, engine), engine);
-                        binding6.Call(new object[] { obj1 }, false, false, engine);
+                        binding6.Call(new object[] { time }, false, false, engine);
                     }
-                    for (CurrentIndex = 0; new Relational(58).EvaluateRelational(CurrentIndex, Tent1_count) < 0; CurrentIndex = new PostOrPrefixOperator(1).EvaluatePostOrPrefix(ref CurrentIndex))
+                    for (CurrentIndex = 0; new Relational((int)JSToken.LessThan).EvaluateRelational(CurrentIndex, Tent1_count) < 0; CurrentIndex = new PostOrPrefixOperator(1).EvaluatePostOrPrefix(ref CurrentIndex))
                     {
                         LateBinding binding7 = new LateBinding("Render");
                         binding7.obj = Microsoft.JScript.Convert.ToObject(LateBinding.CallValue(((Microsoft.JScript.IActivationObject)engine.ScriptObjectStackTop()).GetDefaultThisObject(), Tent1_systems, new object[] { CurrentIndex }, false, true, engine), engine);
-                        binding7.Call(new object[] { obj1 }, false, false, engine);
+                        binding7.Call(new object[] { time }, false, false, engine);
                     }
                     LateBinding binding8 = new LateBinding("End");
                     binding8.obj = Microsoft.JScript.Convert.ToObject(Renderer, engine);
@@ -138,12 +138,12 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
                     // set of taps is active, the values stay at 0.005 and 1.61.
                     LateBinding binding18 = new LateBinding("BlurX");
                     binding18.obj = Microsoft.JScript.Convert.ToObject(Renderer, engine);
-                    binding18.Call(new object[] { Tent1_srcrt, Tent1_resrt, Tent1_glow1, Tent1_glow2, 3, 0.005 + function2.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary(0x42).EvaluateNumericBinary(obj1, 4)))*0.005 + function1.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary(0x42).EvaluateNumericBinary(obj1, 16)))*0.006, 1.61 + function2.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary(0x42).EvaluateNumericBinary(obj1, 4))) + function1.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary(0x42).EvaluateNumericBinary(obj1, 16)))*0.6 }, false, false, engine);
+                    binding18.Call(new object[] { Tent1_srcrt, Tent1_resrt, Tent1_glow1, Tent1_glow2, 3, 0.005 + fastPulse.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary((int)JSToken.Modulo).EvaluateNumericBinary(time, 4)))*0.005 + slowPulse.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary((int)JSToken.Modulo).EvaluateNumericBinary(time, 16)))*0.006, 1.61 + fastPulse.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary((int)JSToken.Modulo).EvaluateNumericBinary(time, 4))) + slowPulse.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary((int)JSToken.Modulo).EvaluateNumericBinary(time, 16)))*0.6 }, false, false, engine);
                     // The arguments here must match the BlurX call above. Otherwise the horizontal
                     // and vertical blur would pulse out of step.
                     LateBinding binding19 = new LateBinding("BlurY");
                     binding19.obj = Microsoft.JScript.Convert.ToObject(Renderer, engine);
-                    binding19.Call(new object[] { Tent1_resrt, Tent1_srcrt, Tent1_glow2, Tent1_glow1, 3, 0.005 + function2.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary(0x42).EvaluateNumericBinary(obj1, 4)))*0.005 + function1.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary(0x42).EvaluateNumericBinary(obj1, 16)))*0.006, 1.61 + function2.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary(0x42).EvaluateNumericBinary(obj1, 4))) + function1.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary(0x42).EvaluateNumericBinary(obj1, 16)))*0.6 }, false, false, engine);
+                    binding19.Call(new object[] { Tent1_resrt, Tent1_srcrt, Tent1_glow2, Tent1_glow1, 3, 0.005 + fastPulse.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary((int)JSToken.Modulo).EvaluateNumericBinary(time, 4)))*0.005 + slowPulse.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary((int)JSToken.Modulo).EvaluateNumericBinary(time, 16)))*0.006, 1.61 + fastPulse.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary((int)JSToken.Modulo).EvaluateNumericBinary(time, 4))) + slowPulse.EvalF((float)Microsoft.JScript.Convert.ToNumber(new NumericBinary((int)JSToken.Modulo).EvaluateNumericBinary(time, 16)))*0.6 }, false, false, engine);
                     // Begin is called with no target argument here, so this is the final composite
                     // pass. It is cleared to the colour 15, 9, 1.
                     LateBinding binding20 = new LateBinding("Begin");
@@ -190,7 +190,7 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
                     // is never stretched. XPos is always Width / 2, for example 0.321875 / 2 =
                     // 0.1609375. This keeps the left edge fixed while the logo grows to the right.
                     // Outside the box windows none of the branches match, and no logo is drawn.
-                    if (function.EvalF((float)Microsoft.JScript.Convert.ToNumber(obj1))== 1)
+                    if (logoStages.EvalF((float)Microsoft.JScript.Convert.ToNumber(time))== 1)
                     {
                         LateBinding binding31 = new LateBinding("XPos");
                         binding31.obj = Microsoft.JScript.Convert.ToObject(Tent1_logo, engine);
@@ -229,7 +229,7 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
                         binding41.obj = Microsoft.JScript.Convert.ToObject(Tent1_logo, engine);
                         binding41.Call(new object[0], false, false, engine);
                     }
-                    if (function.EvalF((float)Microsoft.JScript.Convert.ToNumber(obj1))== 2)
+                    if (logoStages.EvalF((float)Microsoft.JScript.Convert.ToNumber(time))== 2)
                     {
                         LateBinding binding42 = new LateBinding("XPos");
                         binding42.obj = Microsoft.JScript.Convert.ToObject(Tent1_logo, engine);
@@ -265,7 +265,7 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
                         binding52.obj = Microsoft.JScript.Convert.ToObject(Tent1_logo, engine);
                         binding52.Call(new object[0], false, false, engine);
                     }
-                    if (function.EvalF((float)Microsoft.JScript.Convert.ToNumber(obj1))== 3)
+                    if (logoStages.EvalF((float)Microsoft.JScript.Convert.ToNumber(time))== 3)
                     {
                         LateBinding binding53 = new LateBinding("XPos");
                         binding53.obj = Microsoft.JScript.Convert.ToObject(Tent1_logo, engine);
@@ -301,7 +301,7 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
                         binding63.obj = Microsoft.JScript.Convert.ToObject(Tent1_logo, engine);
                         binding63.Call(new object[0], false, false, engine);
                     }
-                    if (function.EvalF((float)Microsoft.JScript.Convert.ToNumber(obj1))== 4)
+                    if (logoStages.EvalF((float)Microsoft.JScript.Convert.ToNumber(time))== 4)
                     {
                         LateBinding binding64 = new LateBinding("XPos");
                         binding64.obj = Microsoft.JScript.Convert.ToObject(Tent1_logo, engine);
@@ -337,7 +337,7 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
                         binding74.obj = Microsoft.JScript.Convert.ToObject(Tent1_logo, engine);
                         binding74.Call(new object[0], false, false, engine);
                     }
-                    if (function.EvalF((float)Microsoft.JScript.Convert.ToNumber(obj1))== 5)
+                    if (logoStages.EvalF((float)Microsoft.JScript.Convert.ToNumber(time))== 5)
                     {
                         LateBinding binding75 = new LateBinding("XPos");
                         binding75.obj = Microsoft.JScript.Convert.ToObject(Tent1_logo, engine);
@@ -373,24 +373,24 @@ public partial class SceneScript : Microsoft.JScript.GlobalScope
                         binding85.obj = Microsoft.JScript.Convert.ToObject(Tent1_logo, engine);
                         binding85.Call(new object[0], false, false, engine);
                     }
-                    // This is the fade at the start of the scene. It applies only while obj1 is
-                    // below 4, with the FadeDown amount computed from obj1 and 4.0.
-                    if (new Relational(58).EvaluateRelational(obj1, 4) < 0)
+                    // This is the fade at the start of the scene. It applies only while time is
+                    // below 4, with the FadeDown amount computed from time and 4.0.
+                    if (new Relational((int)JSToken.LessThan).EvaluateRelational(time, 4) < 0)
                     {
                         LateBinding binding86 = new LateBinding("FadeDown");
                         binding86.obj = Microsoft.JScript.Convert.ToObject(Renderer, engine);
-                        binding86.Call(new object[] { new NumericBinary(0x2f).EvaluateNumericBinary(1, new NumericBinary(0x41).EvaluateNumericBinary(obj1, 4.0)) }, false, false, engine);
+                        binding86.Call(new object[] { new NumericBinary((int)JSToken.Minus).EvaluateNumericBinary(1, new NumericBinary((int)JSToken.Divide).EvaluateNumericBinary(time, 4.0)) }, false, false, engine);
                     }
-                    // This is the fade at the end of the scene. It applies once obj1 is past a
-                    // point derived from duration and 4, with the amount computed from obj1,
+                    // This is the fade at the end of the scene. It applies once time is past a
+                    // point derived from duration and 4, with the amount computed from time,
                     // duration and 4. The two fade tests are separate, so if duration is short
                     // enough for both windows to overlap, FadeDown is called twice in the same
                     // frame.
-                    if (new Relational(0x39).EvaluateRelational(obj1, new NumericBinary(0x2f).EvaluateNumericBinary(duration, 4)) > 0)
+                    if (new Relational((int)JSToken.GreaterThan).EvaluateRelational(time, new NumericBinary((int)JSToken.Minus).EvaluateNumericBinary(duration, 4)) > 0)
                     {
                         LateBinding binding87 = new LateBinding("FadeDown");
                         binding87.obj = Microsoft.JScript.Convert.ToObject(Renderer, engine);
-                        binding87.Call(new object[] { new NumericBinary(0x41).EvaluateNumericBinary(new Plus().EvaluatePlus(new NumericBinary(0x2f).EvaluateNumericBinary(obj1, duration), 4), 4.0) }, false, false, engine);
+                        binding87.Call(new object[] { new NumericBinary((int)JSToken.Divide).EvaluateNumericBinary(new Plus().EvaluatePlus(new NumericBinary((int)JSToken.Minus).EvaluateNumericBinary(time, duration), 4), 4.0) }, false, false, engine);
                     }
                     // End must come before Present, or the frame shown would not include this
                     // composite pass.
