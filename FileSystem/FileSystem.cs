@@ -25,7 +25,7 @@ namespace FileSystem
                 FileStream fs;
                 fs = File.OpenRead(ContentDir);
 
-                byte[] buf = new byte[(uint)fs.Length];
+                byte[] buf = new byte[fs.Length];
                 int b = 1; //bytes read last
                 int t = 0; //total bytes read
 
@@ -70,7 +70,7 @@ namespace FileSystem
                     if (size == 0)
                         continue;
 
-                    byte[] entryData = new byte[(uint)size];
+                    byte[] entryData = new byte[size];
 
                     b = 1;
                     t = 0;

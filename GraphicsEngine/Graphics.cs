@@ -255,13 +255,11 @@ namespace GraphicsEngine
 
         public void BlurY(RenderTarget src, RenderTarget res, Sprite srcSprite, Sprite resSprite, int amount, float step, float intensity)
         {
-            int sum = amount;
-
 			// Runs the same recurrence as the drawing loop to find the final d, the total spread,
 			// so the first copy can be scaled by intensity / d. Example: amount 2 gives d1 2, d 3.
 			int d1 = 1;
             int d = 1;
-            for (int i = 0; i < 2 * sum - 2; i += 2)
+            for (int i = 0; i < 2 * amount - 2; i += 2)
             {
                 d1 += d;
                 d += d1;
@@ -307,7 +305,7 @@ namespace GraphicsEngine
 			srcSprite.Intensity = 1.0f;
             // Each pass adds the other target shifted by a growing offset, so the number of summed
             // copies grows fast with few passes; amount of 1 or less skips the loop.
-            for (int i = 0; i < 2 * sum - 2; i += 2)
+            for (int i = 0; i < 2 * amount - 2; i += 2)
             {
 				Begin(src);
 				resSprite.YPos = 0.5f + step * d1;
@@ -327,11 +325,9 @@ namespace GraphicsEngine
 
         public void BlurX(RenderTarget src, RenderTarget res, Sprite srcSprite, Sprite resSprite, int amount, float step, float intensity)
         {
-            int sum = amount;
-
             int d1 = 1;
             int d = 1;
-            for (int i = 0; i < 2 * sum - 2; i += 2)
+            for (int i = 0; i < 2 * amount - 2; i += 2)
             {
                 d1 += d;
                 d += d1;
@@ -371,7 +367,7 @@ namespace GraphicsEngine
 			d1 = 1;
             d = 1;
 			srcSprite.Intensity = 1.0f;
-            for (int i = 0; i < 2 * sum - 2; i += 2)
+            for (int i = 0; i < 2 * amount - 2; i += 2)
             {
 				Begin(src);
 				resSprite.XPos = 0.5f + step * d1;
@@ -391,11 +387,9 @@ namespace GraphicsEngine
 
         public void ZoomBlur(RenderTarget src, RenderTarget res, Sprite srcSprite, Sprite resSprite, int amount, float step, float intensity)
 		{
-            int sum = amount;
-
             int d1 = 1;
             int d = 1;
-            for (int i = 0; i < 2 * sum - 2; i += 2)
+            for (int i = 0; i < 2 * amount - 2; i += 2)
             {
                 d1 += d;
                 d += d1;
@@ -437,7 +431,7 @@ namespace GraphicsEngine
 			d1 = 1;
             d = 1;
 			srcSprite.Intensity = 1.0f;
-            for (int i = 0; i < 2 * sum - 2; i += 2)
+            for (int i = 0; i < 2 * amount - 2; i += 2)
             {
 				Begin(src);
 				// Growing both sizes by the same amount keeps the aspect ratio while each pass
@@ -461,11 +455,9 @@ namespace GraphicsEngine
 
         public void RadialBlur(RenderTarget src, RenderTarget res, Sprite srcSprite, Sprite resSprite, int amount, float step, float intensity)
         {
-            int sum = amount;
-
             int d1 = 1;
             int d = 1;
-            for (int i = 0; i < 2 * sum - 2; i += 2)
+            for (int i = 0; i < 2 * amount - 2; i += 2)
             {
                 d1 += d;
                 d += d1;
@@ -506,7 +498,7 @@ namespace GraphicsEngine
 			d1 = 1;
             d = 1;
 			srcSprite.Intensity = 1.0f;
-            for (int i = 0; i < 2 * sum - 2; i += 2)
+            for (int i = 0; i < 2 * amount - 2; i += 2)
             {
 				Begin(src);
 				// Angle is in degrees, as UpdateShape converts it.

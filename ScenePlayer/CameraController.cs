@@ -44,32 +44,32 @@ namespace ScenePlayer
 			// Each envelope holds 9 floats per key, so the array read is KeyCount*9 long; the
 			// array allocated before it is replaced by the returned one.
 			int numKeys = GetInt ("PosX_KeyCount");
-			float[]	values = new float [(uint)(9*numKeys)];
+			float[]	values = new float [9*numKeys];
 			values = GetFloatArray ("PosX_Env", numKeys*9);
 			m_Envelopes[0] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("PosY_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("PosY_Env", numKeys*9);
 			m_Envelopes[1] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("PosZ_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("PosZ_Env", numKeys*9);
 			m_Envelopes[2] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("Heading_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("Heading_Env", numKeys*9);
 			m_Envelopes[3] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("Bank_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("Bank_Env", numKeys*9);
 			m_Envelopes[4] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("Pitch_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("Pitch_Env", numKeys*9);
 			m_Envelopes[5] = new ScenePlayer.Envelope (numKeys, values);
 

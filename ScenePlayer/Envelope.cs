@@ -17,7 +17,7 @@ namespace ScenePlayer
 		{
 			m_KeyCount = keys;
 			// get the number of keys, and bust out the list...
-			m_Keys = new EnvelopeKey [(uint)m_KeyCount];
+			m_Keys = new EnvelopeKey [m_KeyCount];
 
 			// initialize the list of values
 			for (int i=0; i<m_KeyCount; i++)

@@ -46,47 +46,47 @@ namespace ScenePlayer
 			int numKeys = GetInt ("PosX_KeyCount");
 			// Envelopes hold 9 floats per key; the count read must be KeyCount*9 for the Envelope
 			// constructor's indexing.
-			float[]	values = new float [(uint)(9*numKeys)];
+			float[]	values = new float [9*numKeys];
 			values = GetFloatArray ("PosX_Env", numKeys*9);
 			m_Envelopes[0] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("PosY_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("PosY_Env", numKeys*9);
 			m_Envelopes[1] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("PosZ_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("PosZ_Env", numKeys*9);
 			m_Envelopes[2] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("Heading_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("Heading_Env", numKeys*9);
 			m_Envelopes[3] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("Bank_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("Bank_Env", numKeys*9);
 			m_Envelopes[4] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("Pitch_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("Pitch_Env", numKeys*9);
 			m_Envelopes[5] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("ScaleX_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("ScaleX_Env", numKeys*9);
 			m_Envelopes[6] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("ScaleY_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("ScaleY_Env", numKeys*9);
 			m_Envelopes[7] = new ScenePlayer.Envelope (numKeys, values);
 
 			numKeys = GetInt ("ScaleZ_KeyCount");
-			values = new float[(uint)(9*numKeys)];
+			values = new float[9*numKeys];
 			values = GetFloatArray ("ScaleZ_Env", numKeys*9);
 			m_Envelopes[8] = new ScenePlayer.Envelope (numKeys, values);
 		}

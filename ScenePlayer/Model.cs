@@ -82,8 +82,8 @@ namespace ScenePlayer
 			m_NumPasses = this.GetInt ("Passes");
 			// Pass index and attribute id arrays are parallel: entry i draws subset
 			// AttributeIDs[i] with pass PassIndices[i].
-			m_AttributeIDs = new int [(uint)m_NumPasses];
-			m_PassIndices = new int [(uint)m_NumPasses];
+			m_AttributeIDs = new int [m_NumPasses];
+			m_PassIndices = new int [m_NumPasses];
 			for (int i=0; i<m_NumPasses; i++)
 			{
 				string		fullParam = "Pass" + i + "_Number";
